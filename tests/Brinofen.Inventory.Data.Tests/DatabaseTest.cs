@@ -1,0 +1,63 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using Brinofen.Common.Data;
+using Brinofen.Inventory.Data;
+using NHibernate;
+using NHibernate.Cfg;
+using NHibernate.Connection;
+using NHibernate.Dialect;
+using SqlServer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Brinofen.Inventory.Data.Tests
+{
+    /// <summary>Each test gets a fresh stand-in database from db/*.sql, DataHelper set on it and a session open on it.</summary>
+    public abstract class DatabaseTest : IDisposable
+    {
+        private static readonly ISessionFactory SessionFactory = new Configuration()
+            .DataBaseIntegration(db =>
+            {
+                db.Dialect<MsSql2008Dialect>();
+                db.Driver<SqlServerDriver>();
+                db.ConnectionProvider<UserSuppliedConnectionProvider>();
+                db.KeywordsAutoImport = Hbm2DDLKeyWords.None;
+            })
+            .AddAssembly(typeof(ItemRepository).Assembly)
+            .BuildSessionFactory();
+
+        private readonly string file = Path.GetTempFileName();
+        private readonly IDbConnection connection;
+        protected readonly ISession Session;
+
+        protected DatabaseTest()
+        {
+            DataHelper.ProviderFactory = SqlServerFactory.Instance;
+            DataHelper.ConnectionString = "Data Source=" + file + ";Pooling=False";
+            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")));
+            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "procedures.sql")));
+            connection = DataHelper.CreateDbConnection();
+            connection.Open();
+            Session = SessionFactory.WithOptions().Connection((DbConnection)connection).OpenSession();
+        }
+
+        protected static void Execute(string sql)
+        {
+            using (IDbConnection seed = DataHelper.CreateDbConnection())
+            {
+                seed.Open();
+                DataHelper.CreateCommand(sql, seed, CommandType.Text, null).ExecuteNonQuery();
+            }
+        }
+
+        public void Dispose()
+        {
+            Session.Dispose();
+            connection.Dispose();
+            File.Delete(file);
+        }
+    }
+}
