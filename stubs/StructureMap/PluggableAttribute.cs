@@ -1,5 +1,5 @@
 // Stand-in for StructureMap 2.x's [Pluggable] attribute, which the served StructureMap 4.x no longer has.
-// It only marks a class with the key it is registered under.
+// It only marks a class with the key it is registered under; nothing here reads the key.
 using System;
 
 namespace StructureMap
@@ -9,9 +9,6 @@ namespace StructureMap
     {
         public PluggableAttribute(string concreteKey)
         {
-            ConcreteKey = concreteKey;
         }
-
-        public string ConcreteKey { get; private set; }
     }
 }
