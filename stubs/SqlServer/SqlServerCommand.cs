@@ -52,10 +52,13 @@ namespace SqlServer
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            List<SqliteCommand> commands = Batches().ToList();
-            for (int i = 0; i < commands.Count - 1; i++)
-                commands[i].ExecuteNonQuery();
-            return new SqlServerDataReader(commands[commands.Count - 1].ExecuteReader(behavior));
+            SqliteCommand last = null;
+            foreach (SqliteCommand command in Batches())
+            {
+                last?.ExecuteNonQuery();
+                last = command;
+            }
+            return new SqlServerDataReader(last.ExecuteReader(behavior));
         }
 
         private IEnumerable<SqliteCommand> Batches()
@@ -64,10 +67,10 @@ namespace SqlServer
                 .ToDictionary(p => Key(p.ParameterName), p => p.Value ?? DBNull.Value);
             foreach (string batch in Regex.Split(CommandText, @"^\s*GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline))
             {
-                Match create = CreateProcedure.Match(batch);
-                Match exec = Exec.Match(batch);
                 if (batch.Trim().Length == 0)
                     continue;
+                Match create = CreateProcedure.Match(batch);
+                Match exec = Exec.Match(batch);
                 if (create.Success)
                     Keep(create);
                 else if (exec.Success)
