@@ -175,7 +175,7 @@ namespace Brinofen.Inventory.Data
             transactionNonSalesID = null;
 
             IDbConnection conn = null;
-            const string strSql = @"Insert into tbTransactionNonSales (
+            string strSql = @"Insert into tbTransactionNonSales (
     [TransactionSummaryID],
     [TransactionSalesItemID],
     [SalesItemID],

@@ -1,0 +1,7 @@
+namespace Brinofen.BusinessObjects.Inventory.Reporting
+{
+    /// <summary>A row of the stock count batch worksheet (qryMMSReportData_InventoryStockCount).</summary>
+    public class StockCountBatchWorksheet
+    {
+    }
+}

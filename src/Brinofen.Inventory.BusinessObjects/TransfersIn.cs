@@ -1,0 +1,23 @@
+using System.Data;
+using Brinofen.Common.Data;
+using Brinofen.Inventory.BusinessObjects.Interfaces;
+
+namespace Brinofen.Inventory.BusinessObjects
+{
+    /// <summary>Transfer-in totals of one item of an entity over a period.</summary>
+    public class TransfersIn : IDailyStockAdjust
+    {
+        public TransfersIn(IDataReader reader)
+        {
+            EntityID = DataHelper.TryGetValueFromReader<long?>(reader, "EntityID");
+            ItemID = DataHelper.TryGetValueFromReader<long?>(reader, "ItemID");
+            Quantity = DataHelper.TryGetValueFromReader<double?>(reader, "Quantity");
+            Value = DataHelper.TryGetValueFromReader<decimal?>(reader, "Value");
+        }
+
+        public long? EntityID { get; set; }
+        public long? ItemID { get; set; }
+        public double? Quantity { get; set; }
+        public decimal? Value { get; set; }
+    }
+}

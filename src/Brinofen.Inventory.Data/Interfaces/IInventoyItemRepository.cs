@@ -1,0 +1,9 @@
+using Brinofen.Inventory.BusinessObjects;
+
+namespace Brinofen.Inventory.Data.Interfaces
+{
+    public interface IInventoyItemRepository
+    {
+        void ChangeProductCostClassification(long itemID, ProductCostClassification pcc);
+    }
+}

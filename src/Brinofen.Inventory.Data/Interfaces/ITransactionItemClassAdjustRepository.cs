@@ -1,0 +1,6 @@
+namespace Brinofen.Inventory.Data.Interfaces
+{
+    public interface ITransactionItemClassAdjustRepository
+    {
+    }
+}

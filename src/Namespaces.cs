@@ -1,0 +1,27 @@
+namespace Brinofen.BusinessObjects.Extensions
+{
+}
+
+namespace Brinofen.Common.Data.Impl
+{
+}
+
+namespace Brinofen.Common.Exceptions
+{
+}
+
+namespace Brinofen.Common.Objects.Ordering
+{
+}
+
+namespace Brinofen.Common.Extensions
+{
+}
+
+namespace Brinofen.Inventory.Common.Data
+{
+}
+
+namespace Mx.Common.Data
+{
+}
