@@ -336,7 +336,7 @@ namespace Brinofen.Inventory.Data
 				var connection = session.Connection as SqlConnection;
 				if (connection == null)
 				{
-					throw new NotSupportedException("GetEntitySalesItemsForUpdate only supports SqlConnection.");
+					throw new NotSupportedException("GetEntitySalesItemIdsForUpdate only supports SqlConnection.");
 				}
 				using (connection)
 				using (SqlCommand command = connection.CreateCommand())
