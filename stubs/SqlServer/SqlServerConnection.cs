@@ -19,7 +19,11 @@ namespace SqlServer
         public override ConnectionState State { get { return Inner.State; } }
 
         public override void ChangeDatabase(string databaseName) { Inner.ChangeDatabase(databaseName); }
-        public override void Open() { Inner.Open(); }
+        public override void Open()
+        {
+            Inner.Open();
+            TSqlFunctions.Register(Inner);
+        }
 
         public override void Close()
         {

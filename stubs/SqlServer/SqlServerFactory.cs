@@ -10,6 +10,6 @@ namespace SqlServer
 
         public override DbConnection CreateConnection() { return new SqlServerConnection(); }
         public override DbCommand CreateCommand() { return new SqlServerCommand(); }
-        public override DbParameter CreateParameter() { return new SqliteParameter(); }
+        public override DbParameter CreateParameter() { return new SqlServerParameter(); }
     }
 }
