@@ -265,6 +265,10 @@ namespace SqlServer
         {
             (int start, int end) = TSql.SelectList(sql);
             List<string> items = end < 0 ? new List<string>() : TSql.Items(sql.Substring(start, end - start));
+            // SELECT * FROM a kept table-valued function: the types of the function's own SELECT list
+            Match from = end < 0 ? Match.Empty : Regex.Match(sql.Substring(end), @"^\s*FROM\s+(\[?dbo\]?\.)?\[?(?<name>\w+)\]?\s*\(", Options);
+            if (items.Count == 1 && items[0].Trim() == "*" && from.Success && Functions().TryGetValue(from.Groups["name"].Value, out var function))
+                return Infer(function.Body.Substring(1, function.Body.Length - 2), count);
             if (items.Count != count || items.Any(item => Regex.IsMatch(item, @"^\s*([\w\[\]]+\.)?\*\s*$")))
                 return new Type[count];
             return items.Select(item => TypeOf(Regex.Replace(Regex.Replace(item, @"^\s*(\[[^\]]+\]|[a-z_]\w*)\s*=(?!=)", "", Options),
