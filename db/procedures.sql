@@ -8,3 +8,42 @@ FROM dbo.tbSalesItemRecipe
 WHERE ItemID = @ItemId
 ORDER BY SalesItemID
 GO
+
+-- EntityItemRepository, ItemAllocationRepository
+CREATE PROCEDURE dbo.qryRENVATECTask_DiscontinueEntityItemsFromVendorItem
+    @EntityID bigint
+AS
+UPDATE dbo.tbEntityItem
+SET InUse = 0
+WHERE EntityID = @EntityID
+    AND InUse = 1
+    AND ItemID IN (SELECT ItemID FROM dbo.tbItem WHERE ItemType = 'Regular')
+    AND ItemID NOT IN (SELECT ItemID FROM dbo.tbVendorEntityItem WHERE EntityID = @EntityID)
+SELECT @@ROWCOUNT AS NumberOfRows
+GO
+
+CREATE PROCEDURE dbo.qryRENVATECTask_ActivateEntityItemsFromVendorItem
+    @EntityID bigint
+AS
+UPDATE dbo.tbEntityItem
+SET InUse = 1
+WHERE EntityID = @EntityID
+    AND (InUse = 0 OR InUse IS NULL)
+    AND ItemID IN (SELECT ItemID FROM dbo.tbVendorEntityItem WHERE EntityID = @EntityID)
+SELECT @@ROWCOUNT AS NumberOfRows
+GO
+
+CREATE PROCEDURE dbo.qryMMSAllocation_DailyExport
+    @EntityID bigint,
+    @Today datetime
+AS
+SELECT ei.EntityID, ei.ItemID, i.ItemCode, iq.fOnHand_qty AS OnHandQty, iq.fOnOrder_qty AS OnOrderQty
+FROM dbo.tbEntityItem ei
+JOIN dbo.tbItem i ON i.ItemID = ei.ItemID
+LEFT JOIN dbo.tbItemQty iq ON iq.EntityID = ei.EntityID AND iq.ItemID = ei.ItemID
+WHERE ei.EntityID = @EntityID
+    AND ei.InUse = 1
+    AND (ei.IntroductionDate IS NULL OR ei.IntroductionDate <= @Today)
+    AND (ei.DiscontinueDate IS NULL OR ei.DiscontinueDate > @Today)
+ORDER BY i.ItemCode
+GO

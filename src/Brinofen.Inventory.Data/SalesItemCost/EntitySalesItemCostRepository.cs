@@ -156,7 +156,7 @@ AND CostType = @CostType
 END
 ";
                     
-                var insertCmd = new SqlCommand(InsertSql, connection);
+                var insertCmd = new SqlCommand(InsertSql, connection, (SqlTransaction)transaction);
                 insertCmd.Parameters.Add("@EntityID", SqlDbType.BigInt, 8, "EntityID");
                 insertCmd.Parameters.Add("@SalesItemID", SqlDbType.BigInt, 8, "SalesItemID");
                 insertCmd.Parameters.Add("@CostChangeDate", SqlDbType.DateTime, 8, "CostChangeDate");
@@ -164,7 +164,7 @@ END
                 insertCmd.Parameters.Add("@CostType", SqlDbType.SmallInt, 2, "CostType");
                 insertCmd.UpdatedRowSource = UpdateRowSource.None;
 
-                var updateCmd = new SqlCommand(UpdateSql, connection);
+                var updateCmd = new SqlCommand(UpdateSql, connection, (SqlTransaction)transaction);
                 updateCmd.Parameters.Add("@EntityID", SqlDbType.BigInt, 8, "EntityID");
                 updateCmd.Parameters.Add("@SalesItemID", SqlDbType.BigInt, 8, "SalesItemID");
                 updateCmd.Parameters.Add("@CostChangeDate", SqlDbType.DateTime, 8, "CostChangeDate");

@@ -42,7 +42,7 @@ namespace Brinofen.Inventory.Data
                 transferDetails = queryOver.List();
                 transaction.Commit();
             }
-            Session.Evict(transferDetails); // evict child TransactionTransferDetail objects in order to prevent these objects from getting included in subsequent INSERT, UPDATE.
+            foreach (var transferDetail in transferDetails) Session.Evict(transferDetail); // evict child TransactionTransferDetail objects in order to prevent these objects from getting included in subsequent INSERT, UPDATE.
             return transferDetails;
         }
 
@@ -72,7 +72,7 @@ namespace Brinofen.Inventory.Data
                 transaction.Commit();
 
             }
-            Session.Evict(transferDetails); // evict child TransactionTransferDetail objects in order to prevent these objects from getting included in subsequent INSERT, UPDATE.
+            foreach (var transferDetail in transferDetails) Session.Evict(transferDetail); // evict child TransactionTransferDetail objects in order to prevent these objects from getting included in subsequent INSERT, UPDATE.
 
             return transferDetails;
         }
