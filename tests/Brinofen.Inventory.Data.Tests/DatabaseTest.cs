@@ -33,15 +33,27 @@ namespace Brinofen.Inventory.Data.Tests
         private readonly IDbConnection connection;
         protected readonly ISession Session;
 
+        private static readonly string Template = CreateTemplate();
+
         protected DatabaseTest()
         {
+            File.Copy(Template, file, true);
             DataHelper.ProviderFactory = SqlServerFactory.Instance;
             DataHelper.ConnectionString = "Data Source=" + file + ";Pooling=False";
-            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")));
-            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "procedures.sql")));
             connection = DataHelper.CreateDbConnection();
             connection.Open();
             Session = SessionFactory.WithOptions().Connection((DbConnection)connection).OpenSession();
+        }
+
+        /// <summary>A database file made once from db/*.sql, which each test copies.</summary>
+        private static string CreateTemplate()
+        {
+            string template = Path.GetTempFileName();
+            DataHelper.ProviderFactory = SqlServerFactory.Instance;
+            DataHelper.ConnectionString = "Data Source=" + template + ";Pooling=False";
+            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "schema.sql")));
+            Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "db", "procedures.sql")));
+            return template;
         }
 
         protected static void Execute(string sql)
