@@ -8,3 +8,123 @@ FROM dbo.tbSalesItemRecipe
 WHERE ItemID = @ItemId
 ORDER BY SalesItemID
 GO
+
+-- InventoryActivityRepository
+CREATE FUNCTION dbo.fn_InventoryActivity_GetInventoryData_BRARITIA (@EntityID bigint, @WeekStartDate datetime, @WeekEndDate datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT CAST(d.ItemId AS int) AS InventoryActivityID, d.EntityID, d.ItemId AS ItemID,
+        ISNULL(SUM(d.PurchaseExclReturnsQty), 0) AS PurchaseQty,
+        ISNULL(SUM(d.TransferInQty), 0) AS TransferInQty,
+        ISNULL(SUM(d.TransferOutQty), 0) AS TransferOutQty,
+        ISNULL(SUM(d.SalesQty), 0) AS SalesQty,
+        ISNULL(SUM(d.WasteQty), 0) AS WasteQty,
+        ISNULL(MAX(c.ClosingStockQty), 0) AS ClosingStockQty
+    FROM dbo.tbDailyStockBalance d
+    LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
+        AND c.BusinessDay = (SELECT MAX(m.BusinessDay) FROM dbo.tbDailyStockBalance m
+            WHERE m.EntityID = d.EntityID AND m.ItemId = d.ItemId AND m.BusinessDay <= @WeekEndDate)
+    WHERE d.EntityID = @EntityID AND d.BusinessDay >= @WeekStartDate AND d.BusinessDay <= @WeekEndDate
+    GROUP BY d.EntityID, d.ItemId
+)
+GO
+
+CREATE PROCEDURE dbo.qryMMSInventoryActivity_DA
+    @EntityID bigint,
+    @StartDate datetime,
+    @EndDate datetime,
+    @GroupList varchar(max)
+AS
+SELECT i.ItemID, i.ItemCode, i.Description, ig.ItemGroup,
+    ISNULL(SUM(d.PurchaseExclReturnsQty), 0) AS PurchaseQty,
+    ISNULL(SUM(d.TransferInQty), 0) AS TransferInQty,
+    ISNULL(SUM(d.TransferOutQty), 0) AS TransferOutQty,
+    ISNULL(SUM(d.SalesQty), 0) AS SalesQty,
+    ISNULL(SUM(d.WasteQty), 0) AS WasteQty,
+    ISNULL(MAX(c.ClosingStockQty), 0) AS ClosingStockQty
+FROM dbo.tbDailyStockBalance d
+JOIN dbo.tbItem i ON i.ItemID = d.ItemId
+LEFT JOIN dbo.tbItemGroup ig ON ig.ItemGroupID = i.GroupID
+LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
+    AND c.BusinessDay = (SELECT MAX(m.BusinessDay) FROM dbo.tbDailyStockBalance m
+        WHERE m.EntityID = d.EntityID AND m.ItemId = d.ItemId AND m.BusinessDay <= @EndDate)
+WHERE d.EntityID = @EntityID AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
+    AND ',' + @GroupList + ',' LIKE '%,' + CAST(i.GroupID AS varchar(20)) + ',%'
+GROUP BY i.ItemID, i.ItemCode, i.Description, ig.ItemGroup
+ORDER BY i.ItemCode
+GO
+
+CREATE PROCEDURE dbo.qryMMSReportData_InventoryStockCount
+    @EntityID bigint,
+    @StartDate datetime,
+    @EndDate datetime
+AS
+SELECT sc.ItemID, i.ItemCode, i.Description, sc.ApplyDate, sc.StockCount,
+    sc.StockUnit1, sc.StockOnHand1, sc.StockUnit2, sc.StockOnHand2,
+    sc.Inventory_qty, sc.Adjust_qty, sc.UnitCost
+FROM dbo.tbTransactionStockCount sc
+JOIN dbo.tbItem i ON i.ItemID = sc.ItemID
+WHERE sc.EntityID = @EntityID AND sc.ApplyDate >= @StartDate AND sc.ApplyDate <= @EndDate
+ORDER BY i.ItemCode, sc.ApplyDate
+GO
+
+CREATE PROCEDURE dbo.qryMMSReportData_InventoryActivityCommissary
+    @EntityID bigint,
+    @StartDate datetime,
+    @EndDate datetime
+AS
+SELECT i.ItemID, i.ItemCode, i.Description,
+    ISNULL(SUM(d.BOMMakeQty), 0) AS BOMMakeQty,
+    ISNULL(SUM(d.BOMUseQty), 0) AS BOMUseQty,
+    ISNULL(SUM(d.DispatchQty), 0) AS DispatchQty,
+    ISNULL(SUM(d.DispatchValue), 0) AS DispatchValue,
+    ISNULL(SUM(d.WasteQty), 0) AS WasteQty,
+    ISNULL(MAX(c.ClosingStockQty), 0) AS ClosingStockQty
+FROM dbo.tbDailyStockBalance d
+JOIN dbo.tbItem i ON i.ItemID = d.ItemId
+LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
+    AND c.BusinessDay = (SELECT MAX(m.BusinessDay) FROM dbo.tbDailyStockBalance m
+        WHERE m.EntityID = d.EntityID AND m.ItemId = d.ItemId AND m.BusinessDay <= @EndDate)
+WHERE d.EntityID = @EntityID AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
+GROUP BY i.ItemID, i.ItemCode, i.Description
+ORDER BY i.ItemCode
+GO
+
+-- CommissaryItemRepository
+CREATE FUNCTION dbo.fn_ListInventoryValues (@EntityId bigint, @CurrentDate datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT d.ItemId AS ItemID, d.BusinessDay, d.EntityID,
+        ISNULL(o.ClosingStockQty, 0) AS OpeningStockQty, ISNULL(o.ClosingStockValue, 0) AS OpeningStockValue,
+        d.ClosingStockQty AS StockQty, d.ClosingStockValue AS StockValue,
+        d.PurchaseExclReturnsValue, d.PurchaseReturnsValue, d.TransferInValue, d.TransferOutValue,
+        d.BOMMakeValue, d.BOMUseValue, d.SalesValue, d.WasteValue, d.SamplingValue, d.OtherAdjustValue, d.DispatchValue,
+        d.PurchaseExclReturnsQty, d.PurchaseReturnsQty, d.TransferInQty, d.TransferOutQty,
+        d.BOMMakeQty, d.BOMUseQty, d.SalesQty, d.WasteQty, d.SamplingQty, d.OtherAdjustQty, d.DispatchQty
+    FROM dbo.tbDailyStockBalance d
+    LEFT JOIN dbo.tbDailyStockBalance o ON o.EntityID = d.EntityID AND o.ItemId = d.ItemId
+        AND o.BusinessDay = (SELECT MAX(p.BusinessDay) FROM dbo.tbDailyStockBalance p
+            WHERE p.EntityID = d.EntityID AND p.ItemId = d.ItemId AND p.BusinessDay < d.BusinessDay)
+    WHERE d.EntityID = @EntityId
+        AND d.BusinessDay = (SELECT MAX(c.BusinessDay) FROM dbo.tbDailyStockBalance c
+            WHERE c.EntityID = d.EntityID AND c.ItemId = d.ItemId AND c.BusinessDay <= @CurrentDate)
+)
+GO
+
+-- VoidRepository
+CREATE PROCEDURE dbo.qryMMSReportData_J_Void
+    @EntityID bigint,
+    @StartDate datetime,
+    @EndDate datetime
+AS
+SELECT TransactionSummaryID, POSTransactionID, RegisterNumber, ClerkIDName, TransactionDate, BusinessDay,
+    AdjustmentReasonID, Sales_Incl_GST_INCL AS Amount
+FROM dbo.tbTransactionSummary
+WHERE EntityID = @EntityID AND BusinessDay >= @StartDate AND BusinessDay <= @EndDate
+    AND AdjustmentReasonID IS NOT NULL
+ORDER BY TransactionDate
+GO

@@ -861,7 +861,15 @@ CREATE TABLE tbBulkPrepItemMaintanence (
 GO
 
 CREATE TABLE tbInventoryActivity (
-    InventoryActivityID int NOT NULL PRIMARY KEY
+    InventoryActivityID int NOT NULL PRIMARY KEY,
+    EntityID bigint NULL,
+    ItemID bigint NULL,
+    PurchaseQty float NULL,
+    TransferInQty float NULL,
+    TransferOutQty float NULL,
+    SalesQty float NULL,
+    WasteQty float NULL,
+    ClosingStockQty float NULL
 )
 GO
 

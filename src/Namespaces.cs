@@ -18,10 +18,6 @@ namespace Brinofen.Common.Extensions
 {
 }
 
-namespace Brinofen.Inventory.Common.Data
-{
-}
-
 namespace Mx.Common.Data
 {
 }

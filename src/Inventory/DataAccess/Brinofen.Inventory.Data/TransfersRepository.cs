@@ -19,7 +19,6 @@ using Brinofen.BusinessObjects.Inventory.Reporting;
 
 using Brinofen.BusinessObjects.Extensions;
 using Brinofen.Common.Extensions;
-using InvCommon = Brinofen.Inventory.Common;
 
 
 #endregion // End of Using Directives
