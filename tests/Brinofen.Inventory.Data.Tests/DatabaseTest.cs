@@ -23,7 +23,8 @@ namespace Brinofen.Inventory.Data.Tests
             {
                 db.Dialect<MsSql2008Dialect>();
                 db.Driver<SqlServerDriver>();
-                db.ConnectionProvider<UserSuppliedConnectionProvider>();
+                db.ConnectionProvider<DataHelperConnectionProvider>();
+                db.ConnectionString = "DataHelper";
                 db.KeywordsAutoImport = Hbm2DDLKeyWords.None;
             })
             .AddAssembly(typeof(ItemRepository).Assembly)
@@ -62,6 +63,17 @@ namespace Brinofen.Inventory.Data.Tests
             {
                 seed.Open();
                 DataHelper.CreateCommand(sql, seed, CommandType.Text, null).ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>Hands the sessions that open their own connection (stateless ones) a connection from DataHelper.</summary>
+        public class DataHelperConnectionProvider : ConnectionProvider
+        {
+            public override DbConnection GetConnection()
+            {
+                IDbConnection connection = DataHelper.CreateDbConnection();
+                connection.Open();
+                return (DbConnection)connection;
             }
         }
 

@@ -1,13 +1,5 @@
 using System;
-using System.Data;
-using System.Data.Common;
 using System.Linq;
-using Brinofen.Common.Data;
-using NHibernate;
-using NHibernate.Cfg;
-using NHibernate.Connection;
-using NHibernate.Dialect;
-using SqlServer;
 using Xunit;
 
 namespace Brinofen.Inventory.Data.Tests
@@ -16,19 +8,6 @@ namespace Brinofen.Inventory.Data.Tests
     {
         private static readonly DateTime Start = new DateTime(2024, 3, 1);
         private static readonly DateTime End = new DateTime(2024, 3, 7);
-
-        // The commissary and PLAR reads open stateless sessions from the session's factory, so it must hand out connections.
-        private static readonly ISessionFactory StatelessFactory = new Configuration()
-            .DataBaseIntegration(db =>
-            {
-                db.Dialect<MsSql2008Dialect>();
-                db.Driver<SqlServerDriver>();
-                db.ConnectionProvider<DataHelperConnectionProvider>();
-                db.ConnectionString = "DataHelper";
-                db.KeywordsAutoImport = Hbm2DDLKeyWords.None;
-            })
-            .AddAssembly(typeof(ItemRepository).Assembly)
-            .BuildSessionFactory();
 
         private readonly InventoryActivityRepository repository;
 
@@ -87,35 +66,17 @@ namespace Brinofen.Inventory.Data.Tests
         [Fact] // G0.9
         public void Commissary_activity_sums_production_dispatch_and_waste_per_item()
         {
-            using (ISession session = StatelessFactory.OpenSession())
-            {
-                var rows = new InventoryActivityRepository(session).GetInventoryActivityForCommissary(1, Start, End).ToList();
+            var rows = repository.GetInventoryActivityForCommissary(1, Start, End).ToList();
 
-                Assert.Equal(new[] { "FL01", "MI01" }, rows.Select(r => r.ItemCode));
-                Assert.Equal((6.0, 3.0, 7.5m, 1.0, 7.0), (rows[0].BOMMakeQty, rows[0].DispatchQty, rows[0].DispatchValue, rows[0].WasteQty, rows[0].ClosingStockQty));
-            }
+            Assert.Equal(new[] { "FL01", "MI01" }, rows.Select(r => r.ItemCode));
+            Assert.Equal((6.0, 3.0, 7.5m, 1.0, 7.0), (rows[0].BOMMakeQty, rows[0].DispatchQty, rows[0].DispatchValue, rows[0].WasteQty, rows[0].ClosingStockQty));
         }
 
         [Fact] // G0.10
         public void PLAR_shift_and_four_wall_data_come_from_the_commissary_activity()
         {
-            using (ISession session = StatelessFactory.OpenSession())
-            {
-                var activity = new InventoryActivityRepository(session);
-
-                Assert.Equal(new[] { (10L, 3.0), (30L, 0.0) }, activity.GetPLARShiftData(1, Start, End).Select(r => (r.ItemID, r.DispatchQty)));
-                Assert.Equal(new[] { (10L, 7.5m), (30L, 0m) }, activity.GetPLARFourWallData(1, Start, End).Select(r => (r.ItemID, r.DispatchValue)));
-            }
-        }
-
-        public class DataHelperConnectionProvider : ConnectionProvider
-        {
-            public override DbConnection GetConnection()
-            {
-                IDbConnection connection = DataHelper.CreateDbConnection();
-                connection.Open();
-                return (DbConnection)connection;
-            }
+            Assert.Equal(new[] { (10L, 3.0), (30L, 0.0) }, repository.GetPLARShiftData(1, Start, End).Select(r => (r.ItemID, r.DispatchQty)));
+            Assert.Equal(new[] { (10L, 7.5m), (30L, 0m) }, repository.GetPLARFourWallData(1, Start, End).Select(r => (r.ItemID, r.DispatchValue)));
         }
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using Brinofen.Inventory.BusinessObjects;
-using NHibernate;
-using NHibernate.Cfg;
-using NHibernate.Dialect;
-using SqlServer;
 using Xunit;
 using PosServiceType = Brinofen.BusinessObjects.MxEnums.PosServiceType;
 
@@ -13,16 +9,7 @@ namespace Brinofen.Inventory.Data.Tests
     public class SalesItemInventoryItemQuantityRepositoryTests : DatabaseTest
     {
         private const PosServiceType DineIn = (PosServiceType)1;
-        private static readonly ISessionFactory ConnectingFactory = new Configuration()
-            .DataBaseIntegration(db =>
-            {
-                db.Dialect<MsSql2008Dialect>();
-                db.Driver<SqlServerDriver>();
-                db.ConnectionString = "Data Source=:memory:";
-            })
-            .BuildSessionFactory();
         private readonly SalesItemInventoryItemQuantityRepository repository;
-        private readonly SalesItemInventoryItemQuantityRepository connecting = new SalesItemInventoryItemQuantityRepository(ConnectingFactory.OpenSession());
 
         public SalesItemInventoryItemQuantityRepositoryTests()
         {
@@ -69,7 +56,7 @@ namespace Brinofen.Inventory.Data.Tests
             var data = repository.GetUpdateData(long.MinValue, 0, 0, DateTime.Now);
 
             Assert.Empty(data.EntityIds);
-            var error = Assert.Throws<NotSupportedException>(() => connecting.GetUpdateData(1, 300, 0, DateTime.Now));
+            var error = Assert.Throws<NotSupportedException>(() => repository.GetUpdateData(1, 300, 0, DateTime.Now));
             Assert.Equal("GetUpdateData only supports SqlConnection.", error.Message);
         }
 
@@ -77,7 +64,7 @@ namespace Brinofen.Inventory.Data.Tests
         public void GetEntityItemPollingInfo_needs_a_SqlConnection()
         {
             Assert.Empty(repository.GetEntityItemPollingInfo(new long[0], new[] { 300L }));
-            var error = Assert.Throws<NotSupportedException>(() => connecting.GetEntityItemPollingInfo(new[] { 1L }, new[] { 300L }));
+            var error = Assert.Throws<NotSupportedException>(() => repository.GetEntityItemPollingInfo(new[] { 1L }, new[] { 300L }));
             Assert.Equal("GetEntityItemPollingInfo only supports SqlConnection.", error.Message);
         }
 
@@ -85,7 +72,7 @@ namespace Brinofen.Inventory.Data.Tests
         public void GetEntitySalesItemIdsForUpdate_needs_a_SqlConnection()
         {
             Assert.Empty(repository.GetEntitySalesItemIdsForUpdate(new[] { 1L }, null, DateTime.Now));
-            var error = Assert.Throws<NotSupportedException>(() => connecting.GetEntitySalesItemIdsForUpdate(new[] { 1L }, new[] { 20L }, DateTime.Now));
+            var error = Assert.Throws<NotSupportedException>(() => repository.GetEntitySalesItemIdsForUpdate(new[] { 1L }, new[] { 20L }, DateTime.Now));
             Assert.Equal("GetEntitySalesItemIdsForUpdate only supports SqlConnection.", error.Message);
         }
 
@@ -93,7 +80,7 @@ namespace Brinofen.Inventory.Data.Tests
         public void MergeSalesItemQuantities_needs_a_SqlConnection()
         {
             repository.MergeSalesItemQuantities(new SalesItemInventoryItemQuantity[0], DateTime.Now);
-            var error = Assert.Throws<NotSupportedException>(() => connecting.MergeSalesItemQuantities(new[] { new SalesItemInventoryItemQuantity { EntityId = 1 } }, DateTime.Now));
+            var error = Assert.Throws<NotSupportedException>(() => repository.MergeSalesItemQuantities(new[] { new SalesItemInventoryItemQuantity { EntityId = 1 } }, DateTime.Now));
             Assert.Equal("MergeSalesItemQuantities only supports SqlConnection.", error.Message);
         }
     }
