@@ -258,7 +258,7 @@ namespace Brinofen.Inventory.Data
             ISNULL(DispatchQty,0) AS DispatchQty,
             ISNULL(DispatchValue,0) AS DispatchValue,
             ISNULL(ClosingStockQty,0) AS ClosingStockQty,
-            ISNULL(ClosingStockValue,0) AS ClosingStockValue
+            ISNULL(ClosingStockValue,0) AS ClosingStockValue, ISNULL(FinishedWasteQty,0) AS FinishedWasteQty, ISNULL(FinishedWasteValue,0) AS FinishedWasteValue
           FROM
             tbItem i with (nolock)
           LEFT JOIN 
@@ -746,7 +746,7 @@ where EntityID=@EntityID And DispatchDate >= @StartDate And DispatchDate < @EndD
 Group By ItemID
 ", connection, CommandType.Text, transaction);
 
-                myCommand.Parameters.Add(DataHelper.CreateParameter("@EntityId", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityId)));
+                myCommand.Parameters.Add(DataHelper.CreateParameter("@EntityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityId)));
                 myCommand.Parameters.Add(DataHelper.CreateParameter("@StartDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(startDate)));
                 myCommand.Parameters.Add(DataHelper.CreateParameter("@EndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
