@@ -160,7 +160,7 @@ namespace SqlServer
         {
             Match m;
             // session settings, transactions inside the batch (it runs in the caller's transaction) and table types (a TVP is a DataTable)
-            if (Regex.IsMatch(sql, @"^(CREATE\s+TYPE\b|SET\s+(NOCOUNT|XACT_ABORT|ANSI_\w+|QUOTED_IDENTIFIER|TRANSACTION)\b|BEGIN\s+TRAN|COMMIT|ROLLBACK|PRINT)", Options))
+            if (Regex.IsMatch(sql, @"^(CREATE\s+(TYPE|SCHEMA)\b|SET\s+(NOCOUNT|XACT_ABORT|ANSI_\w+|QUOTED_IDENTIFIER|TRANSACTION)\b|BEGIN\s+TRAN|COMMIT|ROLLBACK|PRINT)", Options))
                 return;
             if ((m = Regex.Match(sql, @"^DECLARE\s+@(?<name>\w+)\s+(AS\s+)?TABLE\s*(?<columns>\(.*\))$", Options)).Success)
             {

@@ -18,6 +18,8 @@ namespace SqlServer
             (new Regex(@"(\bWITH\s*)?\(\s*NOLOCK\s*\)", Options), " "),
             // schema prefix of a table, or of any function call
             (new Regex(@"\[?\bdbo\]?\.|\[?\b\w+\]?\.(?=\[?\w+\]?\s*\()", Options), ""),
+            // a bracketed table-valued function name, so that it can be inlined
+            (new Regex(@"(?<=\b(FROM|JOIN|APPLY)\s+)\[(\w+)\](?=\s*\()", Options), "$2"),
         };
 
         private static readonly (Regex Pattern, MatchEvaluator Replacement)[] Rules =

@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
             {
                 db.Dialect<MsSql2008Dialect>();
                 db.Driver<SqlServerDriver>();
-                db.ConnectionProvider<UserSuppliedConnectionProvider>();
+                db.ConnectionProvider<StandInConnectionProvider>();
                 db.KeywordsAutoImport = Hbm2DDLKeyWords.None;
             })
             .AddAssembly(typeof(ItemRepository).Assembly)
@@ -58,6 +58,22 @@ namespace Brinofen.Inventory.Data.Tests
             Session.Dispose();
             connection.Dispose();
             File.Delete(file);
+        }
+
+        /// <summary>Sessions get the test's connection; a stateless session a repository opens gets a new one to the same database.</summary>
+        private class StandInConnectionProvider : UserSuppliedConnectionProvider
+        {
+            public override DbConnection GetConnection()
+            {
+                DbConnection connection = (DbConnection)DataHelper.CreateDbConnection();
+                connection.Open();
+                return connection;
+            }
+
+            public override void CloseConnection(DbConnection conn)
+            {
+                conn.Dispose();
+            }
         }
     }
 }
