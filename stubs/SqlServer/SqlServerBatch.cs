@@ -267,8 +267,26 @@ namespace SqlServer
             List<string> items = end < 0 ? new List<string>() : TSql.Items(sql.Substring(start, end - start));
             if (items.Count != count || items.Any(item => Regex.IsMatch(item, @"^\s*([\w\[\]]+\.)?\*\s*$")))
                 return new Type[count];
-            return items.Select(item => TypeOf(Regex.Replace(Regex.Replace(item, @"^\s*(\[[^\]]+\]|[a-z_]\w*)\s*=(?!=)", "", Options),
-                @"(?<=[\w\)\]'])\s+(AS\s+)?(\[[^\]]+\]|'[^']*'|(?!END\b)\w+)\s*$", "", Options), false)).ToArray();
+            return items.Select(item => Regex.Replace(Regex.Replace(item, @"^\s*(\[[^\]]+\]|[a-z_]\w*)\s*=(?!=)", "", Options),
+                @"(?<=[\w\)\]'])\s+(AS\s+)?(\[[^\]]+\]|'[^']*'|(?!END\b)\w+)\s*$", "", Options)).Select(expr => TypeOf(expr, false) ?? Derived(sql, expr)).ToArray();
+        }
+
+        /// <summary>The type of a column read from a derived table `(SELECT …) alias` of the statement: its expression's type there.</summary>
+        private Type Derived(string sql, string expr)
+        {
+            Match column = Regex.Match(expr.Trim(), @"^(?<alias>\w+)\.\[?(?<name>\w+)\]?$");
+            Match derived = column.Success ? Regex.Match(TSql.Blank(sql), @"\((?<inner>[^()]*)\)\s*(AS\s+)?" + column.Groups["alias"].Value + @"\b", Options) : Match.Empty;
+            if (!derived.Success)
+                return null;
+            string inner = sql.Substring(derived.Groups["inner"].Index, derived.Groups["inner"].Length);
+            (int start, int end) = TSql.SelectList(inner);
+            foreach (string item in end < 0 ? new List<string>() : TSql.Items(inner.Substring(start, end - start)))
+            {
+                Match named = Regex.Match(item, @"^(?<expr>.*?)(?<=[\w\)\]])\s+(AS\s+)?\[?(?<name>\w+)\]?\s*$", Options | RegexOptions.Singleline);
+                if (named.Success && named.Groups["name"].Value.Equals(column.Groups["name"].Value, StringComparison.OrdinalIgnoreCase))
+                    return TypeOf(named.Groups["expr"].Value, false);
+            }
+            return null;
         }
 
         /// <summary>The type of an expression: COUNT → int, SUM/MIN/MAX/ISNULL… → their argument's, CAST/CONVERT → the target, literals, variables;
