@@ -267,14 +267,14 @@ namespace SqlServer
             List<string> items = end < 0 ? new List<string>() : TSql.Items(sql.Substring(start, end - start));
             if (items.Count != count || items.Any(item => Regex.IsMatch(item, @"^\s*([\w\[\]]+\.)?\*\s*$")))
                 return new Type[count];
-            return items.Select(item => Regex.Replace(Regex.Replace(item, @"^\s*(\[[^\]]+\]|[a-z_]\w*)\s*=(?!=)", "", Options),
-                @"(?<=[\w\)\]'])\s+(AS\s+)?(\[[^\]]+\]|'[^']*'|(?!END\b)\w+)\s*$", "", Options)).Select(expr => TypeOf(expr, false) ?? Derived(sql, expr)).ToArray();
+            return items.Select(item => TypeOf(Regex.Replace(Regex.Replace(item, @"^\s*(\[[^\]]+\]|[a-z_]\w*)\s*=(?!=)", "", Options),
+                @"(?<=[\w\)\]'])\s+(AS\s+)?(\[[^\]]+\]|'[^']*'|(?!END\b)\w+)\s*$", "", Options), false) ?? Derived(sql, item)).ToArray();
         }
 
         /// <summary>The type of a column read from a derived table `(SELECT …) alias` of the statement: its expression's type there.</summary>
         private Type Derived(string sql, string expr)
         {
-            Match column = Regex.Match(expr.Trim(), @"^(?<alias>\w+)\.\[?(?<name>\w+)\]?$");
+            Match column = Regex.Match(expr, @"^\s*(?<alias>\w+)\.\[?(?<name>\w+)\]?(\s+(AS\s+)?\[?\w+\]?)?\s*$", Options);
             Match derived = column.Success ? Regex.Match(TSql.Blank(sql), @"\((?<inner>[^()]*)\)\s*(AS\s+)?" + column.Groups["alias"].Value + @"\b", Options) : Match.Empty;
             if (!derived.Success)
                 return null;
