@@ -27,6 +27,8 @@ LEFT JOIN dbo.tbTransactionStockCountLocation c ON c.EntityID = d.EntityID
     AND c.ApplyDate >= d.DayOpen AND c.ApplyDate < d.DayClose
 WHERE d.CalendarDay = @SelectedDate
 ORDER BY e.StoreNumber, c.ApplyDate
+GO
+
 -- EntityItemRepository, ItemAllocationRepository
 CREATE PROCEDURE dbo.qryRENVATECTask_DiscontinueEntityItemsFromVendorItem
     @EntityID bigint
