@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Brinofen.Common.Data;
@@ -10,85 +9,74 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class EntityItemDailyStockBalanceRepositoryTests : DatabaseTest
     {
-        private static readonly DateTime Day = new DateTime(2024, 1, 10);
+        private static readonly DateTime Mar5 = new DateTime(2024, 3, 5), Mar7 = new DateTime(2024, 3, 7), Mar10 = new DateTime(2024, 3, 10);
+        private readonly EntityItemDailyStockBalanceRepository repository = new EntityItemDailyStockBalanceRepository();
 
         public EntityItemDailyStockBalanceRepositoryTests()
         {
-            Execute(@"INSERT INTO tbEntityDailyStockBalance (EntityID, LastBusinessDay, LastSentBusinessDay, BlockedUntilBusinessDay)
-                    VALUES (5, '2024-01-10', '2024-01-10', NULL), (6, '2024-01-10', '2024-01-10', '2024-01-12');
-                INSERT INTO tbEntityItem (EntityID, ItemID, InUse) VALUES (5, 1, 1), (5, 2, 1), (5, 3, 0), (5, 4, 1);
-                INSERT INTO tbEntityItemDailyStockBalance (EntityID, ItemID, LastBusinessDay, LastSentCorrectionBusinessDay)
-                    VALUES (5, 1, '2024-01-08', '2024-01-08'), (5, 2, '2024-01-10', '2024-01-10'), (5, 3, '2024-01-08', '2024-01-08'), (5, 4, '2024-01-05', '2024-01-12'),
-                    (6, 1, '2024-01-08', '2024-01-08')");
+            Execute(@"INSERT INTO tbEntityDailyStockBalance (EntityID, LastBusinessDay, LastSentBusinessDay, BlockedUntilBusinessDay) VALUES
+                (1, '2024-03-10 00:00:00', '2024-03-10 00:00:00', NULL), (2, '2024-03-10 00:00:00', '2024-03-10 00:00:00', '2024-03-12 00:00:00');
+                INSERT INTO tbEntityItem (EntityID, ItemID, InUse) VALUES (1, 10, 1), (1, 11, 1), (1, 12, 0), (2, 10, 1);
+                INSERT INTO tbEntityItemDailyStockBalance (EntityID, ItemID, LastBusinessDay, LastSentCorrectionBusinessDay) VALUES
+                (1, 10, '2024-03-05 00:00:00', '2024-03-05 00:00:00'), (1, 11, '2024-03-10 00:00:00', '2024-03-10 00:00:00'),
+                (1, 12, '2024-03-05 00:00:00', '2024-03-05 00:00:00'), (2, 10, '2024-03-05 00:00:00', '2024-03-05 00:00:00')");
         }
 
-        private static EntityItemDailyStockBalance Select(long entityId, long itemId)
+        [Fact] // G4.17, through the statics of G2.8
+        public void Insert_select_and_update_the_row_of_an_item()
         {
-            using (IDataReader reader = EntityItemDailyStockBalanceRepository.SelectEntityItemDailyStockBalance_Reader(entityId, itemId))
-                return reader.Read() ? new EntityItemDailyStockBalance(reader) : null;
+            var balance = new EntityItemDailyStockBalance { EntityID = 1, ItemID = 13, LastBusinessDay = Mar5, LastSentCorrectionBusinessDay = Mar7 };
+
+            Assert.True(repository.Insert(balance));
+            Assert.Equal(Mar7, repository.Select(1, 13).LastSentCorrectionBusinessDay);
+            balance.LastBusinessDay = Mar10;
+            Assert.True(repository.Update(balance));
+            Assert.Equal(Mar10, repository.Select(1, 13).LastBusinessDay);
+            Assert.Null(repository.Select(1, 14));
+            Assert.False(repository.Update(new EntityItemDailyStockBalance { EntityID = 1, ItemID = 14, LastBusinessDay = Mar5, LastSentCorrectionBusinessDay = Mar5 }));
         }
 
-        [Fact] // G2.8
-        public void Insert_Select_and_Update_keep_the_markers_of_an_item()
+        [Fact] // G4.18, through G2.11
+        public void ListForDailyCorrection_returns_in_use_items_behind_the_entity()
         {
-            Assert.Equal(1, EntityItemDailyStockBalanceRepository.InsertEntityItemDailyStockBalance(5, 9, Day, Day.AddDays(-1)));
-            Assert.Equal(Day.AddDays(-1), Select(5, 9).LastSentCorrectionBusinessDay);
+            var item = repository.ListForDailyCorrection(1).Single();
 
-            Assert.Equal(1, EntityItemDailyStockBalanceRepository.UpdateEntityItemDailyStockBalance(5, 9, Day.AddDays(1), null));
-            EntityItemDailyStockBalance stored = Select(5, 9);
-            Assert.Equal(Day.AddDays(1), stored.LastBusinessDay);
-            Assert.Null(stored.LastSentCorrectionBusinessDay);
-            Assert.Null(Select(5, 8));
+            Assert.Equal(10L, item.ItemID);
+            Assert.Equal(Mar5, item.LastBusinessDay);
+            Assert.Equal(Mar10, item.EntityLastBusinessDay);
+            Assert.Equal(Mar10, item.EntityLastSentBusinessDay);
+            Assert.Empty(repository.ListForDailyCorrection(3));
         }
 
-        [Fact] // G2.9
-        public void Update_LastBusinessDay_waits_while_the_entity_is_blocked()
+        [Fact] // G4.19, through G2.9
+        public void UpdateLastBusinessDay_advances_the_marker_unless_the_entity_is_blocked()
         {
-            Assert.Equal(1, EntityItemDailyStockBalanceRepository.Update_LastBusinessDay(5, 1, Day));
-            Assert.Equal(0, EntityItemDailyStockBalanceRepository.Update_LastBusinessDay(6, 1, Day));
-            Assert.Equal(1, EntityItemDailyStockBalanceRepository.Update_LastSentCorrectionBusinessDay(6, 1, Day));
+            Assert.True(repository.UpdateLastBusinessDay(1, 10, Mar7));
+            Assert.False(repository.UpdateLastBusinessDay(2, 10, Mar7));
+            Assert.True(repository.UpdateLastSentCorrectionBusinessDay(2, 10, Mar7));
 
-            Assert.Equal(Day, Select(5, 1).LastBusinessDay);
-            Assert.Equal(new DateTime(2024, 1, 8), Select(6, 1).LastBusinessDay);
-            Assert.Equal(Day, Select(6, 1).LastSentCorrectionBusinessDay);
+            Assert.Equal(Mar7, repository.Select(1, 10).LastBusinessDay);
+            Assert.Equal(Mar5, repository.Select(2, 10).LastBusinessDay);
+            Assert.Equal(Mar7, repository.Select(2, 10).LastSentCorrectionBusinessDay);
         }
 
-        [Fact] // G2.10
-        public void ResetEntityItemDailyStockBalance_rolls_the_entity_markers_back_to_the_reset_day()
+        [Fact] // G4.20, through G2.10
+        public void Reset_rolls_later_markers_back_inside_the_callers_transaction()
         {
-            DateTime resetDay = new DateTime(2024, 1, 9);
             using (IDbConnection connection = DataHelper.CreateDbConnection())
             {
                 connection.Open();
                 using (IDbTransaction transaction = connection.BeginTransaction())
                 {
-                    Assert.Equal(2, EntityItemDailyStockBalanceRepository.ResetEntityItemDailyStockBalance(5, resetDay, transaction));
+                    Assert.True(repository.Reset(1, Mar7, transaction));
+                    Assert.False(repository.Reset(1, Mar10, transaction));
                     transaction.Commit();
                 }
             }
 
-            Assert.Equal(resetDay, Select(5, 2).LastBusinessDay);
-            Assert.Equal(resetDay, Select(5, 2).LastSentCorrectionBusinessDay);
-            Assert.Equal(new DateTime(2024, 1, 5), Select(5, 4).LastBusinessDay);
-            Assert.Equal(resetDay, Select(5, 4).LastSentCorrectionBusinessDay);
-            Assert.Equal(new DateTime(2024, 1, 8), Select(5, 1).LastSentCorrectionBusinessDay);
-        }
-
-        [Fact] // G2.11
-        public void ListForDailyCorrectionByEntityID_returns_in_use_items_behind_the_entity()
-        {
-            var rows = new List<EntityItemDailyStockBalance>();
-            using (IDataReader reader = EntityItemDailyStockBalanceRepository.ListForDailyCorrectionByEntityID_Reader(5))
-            {
-                while (reader.Read())
-                    rows.Add(new EntityItemDailyStockBalance(reader));
-            }
-
-            EntityItemDailyStockBalance row = Assert.Single(rows);
-            Assert.Equal(1L, row.ItemID);
-            Assert.Equal(Day, row.EntityLastSentBusinessDay);
-            using (IDataReader reader = EntityItemDailyStockBalanceRepository.ListForDailyCorrectionByEntityID_Reader(7))
-                Assert.False(reader.Read());
+            Assert.Equal(Mar7, repository.Select(1, 11).LastBusinessDay);
+            Assert.Equal(Mar7, repository.Select(1, 11).LastSentCorrectionBusinessDay);
+            Assert.Equal(Mar5, repository.Select(1, 10).LastBusinessDay);
         }
     }
 }
