@@ -116,7 +116,7 @@ namespace Brinofen.Inventory.Data
               and BusinessDate = @businessDate
 ", conn, CommandType.Text, null);
 
-	            cmd.Parameters.Add(DataHelper.CreateParameter("@entityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityId)));
+	            cmd.Parameters.Add(DataHelper.CreateParameter("@entityId", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityId)));
 	            cmd.Parameters.Add(DataHelper.CreateParameter("@businessDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(businessDate)));
 
 	            //execute

@@ -1247,7 +1247,7 @@ namespace Brinofen.Inventory.Data
 
         cmd.Parameters.Add(DataHelper.CreateParameter("@MyEntityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(myEntityID)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@MyStartDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(myStartDate)));
-        cmd.Parameters.Add(DataHelper.CreateParameter("@MYEndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(mYEndDate)));
+        cmd.Parameters.Add(DataHelper.CreateParameter("@MyEndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(mYEndDate)));
 
         CommandBehavior commandBehavior = transaction == null
           ? CommandBehavior.CloseConnection

@@ -72,8 +72,8 @@ namespace Brinofen.Inventory.Data
         ei.InUse = 1
 ", conn, CommandType.Text, transaction);
 
-				cmd.Parameters.Add(DataHelper.CreateParameter("@EntityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityID)));
-				cmd.Parameters.Add(DataHelper.CreateParameter("@ItemClassID", SqlDbType.BigInt, DataHelper.ParameterDbValue(itemClassId)));
+				cmd.Parameters.Add(DataHelper.CreateParameter("@EntityId", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityID)));
+				cmd.Parameters.Add(DataHelper.CreateParameter("@ItemClassId", SqlDbType.BigInt, DataHelper.ParameterDbValue(itemClassId)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@Date", SqlDbType.DateTime, DataHelper.ParameterDbValue(date)));
 
 				object result = cmd.ExecuteScalar();

@@ -75,6 +75,7 @@ namespace Brinofen.Inventory.Data
 
                 var storeLevelEntities = Session.QueryOver<Entity>()
                     .Where(x => x.Owner == ownerEntity).List();
+                ctx.Commit();
 
                 foreach (var id in storeLevelEntities.Where(x => x.EntityTypeId != (int)EntityType.StoreEntity).Select(x => x.Id))
                 {
@@ -82,7 +83,6 @@ namespace Brinofen.Inventory.Data
                 }
 
                 entities.AddRange(storeLevelEntities.Where(x => x.EntityTypeId == (int)EntityType.StoreEntity));
-                ctx.Commit();
             }
 
             return entities;
