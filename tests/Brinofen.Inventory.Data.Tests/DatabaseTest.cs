@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
             {
                 db.Dialect<MsSql2008Dialect>();
                 db.Driver<SqlServerDriver>();
-                db.ConnectionProvider<UserSuppliedConnectionProvider>();
+                db.ConnectionProvider<DataHelperConnectionProvider>();
                 db.KeywordsAutoImport = Hbm2DDLKeyWords.None;
             })
             .AddAssembly(typeof(ItemRepository).Assembly)
@@ -58,6 +58,22 @@ namespace Brinofen.Inventory.Data.Tests
             Session.Dispose();
             connection.Dispose();
             File.Delete(file);
+        }
+    }
+
+    /// <summary>Opens DataHelper's connection for a session opened without one (a stateless session).</summary>
+    public class DataHelperConnectionProvider : ConnectionProvider
+    {
+        public override void Configure(System.Collections.Generic.IDictionary<string, string> settings)
+        {
+            ConfigureDriver(settings);
+        }
+
+        public override DbConnection GetConnection(string connectionString)
+        {
+            DbConnection connection = (DbConnection)DataHelper.CreateDbConnection();
+            connection.Open();
+            return connection;
         }
     }
 }
