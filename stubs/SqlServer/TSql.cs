@@ -177,7 +177,7 @@ namespace SqlServer
                 previous = word;
             }
             starts.Add(batch.Length);
-            return starts.Zip(starts.Skip(1), (start, end) => batch.Substring(start, end - start).Trim().TrimEnd(';'))
+            return starts.Zip(starts.Skip(1), (start, end) => batch.Substring(start, end - start).Trim().TrimEnd(';').TrimEnd())
                 .Where(s => s.Trim().Length > 0).ToList();
         }
 
