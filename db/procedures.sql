@@ -9,8 +9,6 @@ WHERE ItemID = @ItemId
 ORDER BY SalesItemID
 GO
 
--- EntityItemClassRepository
-CREATE FUNCTION dbo.fn_ListStockValues (@EntityId bigint, @Date datetime)
 -- EntityItemRepository, ItemAllocationRepository
 CREATE PROCEDURE dbo.qryRENVATECTask_DiscontinueEntityItemsFromVendorItem
     @EntityID bigint
@@ -56,17 +54,6 @@ RETURNS TABLE
 AS
 RETURN
 (
-    SELECT sc.ItemID AS ItemId,
-        sc.Inventory_amt + ISNULL((SELECT SUM(sa.StockAdjust_Amt) FROM dbo.tbTransactionStockAdjust sa
-            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockValue,
-        sc.Inventory_qty + ISNULL((SELECT SUM(sa.StockAdjust_Qty) FROM dbo.tbTransactionStockAdjust sa
-            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockCount
-    FROM dbo.tbTransactionStockCount sc
-    WHERE sc.EntityID = @EntityId
-        AND sc.ApplyDate = (SELECT MAX(l.ApplyDate) FROM dbo.tbTransactionStockCount l
-            WHERE l.EntityID = sc.EntityID AND l.ItemID = sc.ItemID AND l.ApplyDate <= @Date)
-)
-GO
     SELECT CAST(d.ItemId AS int) AS InventoryActivityID, d.EntityID, d.ItemId AS ItemID,
         ISNULL(SUM(d.PurchaseExclReturnsQty), 0) AS PurchaseQty,
         ISNULL(SUM(d.TransferInQty), 0) AS TransferInQty,
@@ -179,4 +166,22 @@ FROM dbo.tbTransactionSummary
 WHERE EntityID = @EntityID AND BusinessDay >= @StartDate AND BusinessDay <= @EndDate
     AND AdjustmentReasonID IS NOT NULL
 ORDER BY TransactionDate
+GO
+
+-- EntityItemClassRepository
+CREATE FUNCTION dbo.fn_ListStockValues (@EntityId bigint, @Date datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT sc.ItemID AS ItemId,
+        sc.Inventory_amt + ISNULL((SELECT SUM(sa.StockAdjust_Amt) FROM dbo.tbTransactionStockAdjust sa
+            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockValue,
+        sc.Inventory_qty + ISNULL((SELECT SUM(sa.StockAdjust_Qty) FROM dbo.tbTransactionStockAdjust sa
+            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockCount
+    FROM dbo.tbTransactionStockCount sc
+    WHERE sc.EntityID = @EntityId
+        AND sc.ApplyDate = (SELECT MAX(l.ApplyDate) FROM dbo.tbTransactionStockCount l
+            WHERE l.EntityID = sc.EntityID AND l.ItemID = sc.ItemID AND l.ApplyDate <= @Date)
+)
 GO
