@@ -33,7 +33,6 @@ namespace Brinofen.Inventory.Data.Tests
         [Fact] // G1.21
         public void GetWACOfEntityItemsForItemClass_divides_stock_value_by_stock_count_of_the_in_use_items()
         {
-            // item 10: last count 8 / 24 less the spoilage 2 / 6 before the date; item 20: 4 / 2
             Assert.Equal(2m, new EntityItemClassRepository(Session).GetWACOfEntityItemsForItemClass(1, 7, Date));
         }
 
