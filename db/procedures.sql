@@ -168,8 +168,6 @@ WHERE EntityID = @EntityID AND BusinessDay >= @StartDate AND BusinessDay <= @End
 ORDER BY TransactionDate
 GO
 
--- EntityItemClassRepository
-CREATE FUNCTION dbo.fn_ListStockValues (@EntityId bigint, @Date datetime)
 -- TransactionSalesInjectionStatusRepository
 CREATE FUNCTION dbo.fn_DateOnly (@Date datetime)
 RETURNS datetime
@@ -185,15 +183,6 @@ RETURNS TABLE
 AS
 RETURN
 (
-    SELECT sc.ItemID AS ItemId,
-        sc.Inventory_amt + ISNULL((SELECT SUM(sa.StockAdjust_Amt) FROM dbo.tbTransactionStockAdjust sa
-            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockValue,
-        sc.Inventory_qty + ISNULL((SELECT SUM(sa.StockAdjust_Qty) FROM dbo.tbTransactionStockAdjust sa
-            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockCount
-    FROM dbo.tbTransactionStockCount sc
-    WHERE sc.EntityID = @EntityId
-        AND sc.ApplyDate = (SELECT MAX(l.ApplyDate) FROM dbo.tbTransactionStockCount l
-            WHERE l.EntityID = sc.EntityID AND l.ItemID = sc.ItemID AND l.ApplyDate <= @Date)
     SELECT d.ItemId AS ItemID,
         ISNULL(MAX(o.ClosingStockValue), 0) AS TotalOpeningAdjustedStockValue,
         ISNULL(SUM(d.PurchaseExclReturnsValue), 0) AS PurchaseValue,
@@ -207,5 +196,23 @@ RETURN
         AND c.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay <= @EndDate)
     WHERE d.EntityID = @EntityId AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
     GROUP BY d.ItemId
+)
+GO
+
+-- EntityItemClassRepository
+CREATE FUNCTION dbo.fn_ListStockValues (@EntityId bigint, @Date datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT sc.ItemID AS ItemId,
+        sc.Inventory_amt + ISNULL((SELECT SUM(sa.StockAdjust_Amt) FROM dbo.tbTransactionStockAdjust sa
+            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockValue,
+        sc.Inventory_qty + ISNULL((SELECT SUM(sa.StockAdjust_Qty) FROM dbo.tbTransactionStockAdjust sa
+            WHERE sa.EntityID = sc.EntityID AND sa.ItemID = sc.ItemID AND sa.ApplyDate > sc.ApplyDate AND sa.ApplyDate <= @Date), 0) AS TotalAdjustedStockCount
+    FROM dbo.tbTransactionStockCount sc
+    WHERE sc.EntityID = @EntityId
+        AND sc.ApplyDate = (SELECT MAX(l.ApplyDate) FROM dbo.tbTransactionStockCount l
+            WHERE l.EntityID = sc.EntityID AND l.ItemID = sc.ItemID AND l.ApplyDate <= @Date)
 )
 GO
