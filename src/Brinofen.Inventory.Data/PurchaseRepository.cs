@@ -142,7 +142,7 @@ namespace Brinofen.Inventory.Data {
                         ItemID = @ItemID AND
                         ApplyDate >= @StartDate AND 
                         ApplyDate < @EndDate 
-                  UNION
+                  UNION ALL
                   SELECT 
                         ISNULL(SUM(StockAdjust_Amt),0) as PurchaseExclReturnsValue,  
                         ISNULL(SUM(StockAdjust_Qty),0) as PurchaseExclReturnsCount  
@@ -232,7 +232,7 @@ namespace Brinofen.Inventory.Data {
                         ApplyDate >= @StartDate AND 
                         ApplyDate < @EndDate
                         GROUP BY ItemID
-                  UNION
+                  UNION ALL
                   SELECT ItemId, 
                         ISNULL(SUM(StockAdjust_Amt),0) as PurchaseExclReturnsValue,  
                         ISNULL(SUM(StockAdjust_Qty),0) as PurchaseExclReturnsCount  
@@ -320,7 +320,7 @@ namespace Brinofen.Inventory.Data {
                             ItemID = @ItemID AND
                             ApplyDate >= @StartDate AND 
                             ApplyDate < @EndDate 
-                      UNION
+                      UNION ALL
                             SELECT
                             ISNULL(SUM(StockAdjust_Amt),0) as PurchaseReturnsValue,
                             ISNULL(SUM(StockAdjust_Qty),0) as PurchaseReturnsCount
@@ -408,7 +408,7 @@ namespace Brinofen.Inventory.Data {
                             ApplyDate >= @StartDate AND 
                             ApplyDate < @EndDate
                             GROUP BY ItemID
-                      UNION
+                      UNION ALL
                             SELECT ItemId, 
                             ISNULL(SUM(StockAdjust_Amt),0) as PurchaseReturnsValue,
                             ISNULL(SUM(StockAdjust_Qty),0) as PurchaseReturnsCount
