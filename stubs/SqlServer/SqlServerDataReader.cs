@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.Linq;
@@ -128,6 +129,20 @@ namespace SqlServer
                     return i;
             }
             throw new IndexOutOfRangeException(name);
+        }
+
+        /// <summary>Name, ordinal, size and type of each column, as a DataTable or DataSet loading the reader asks.</summary>
+        public override DataTable GetSchemaTable()
+        {
+            DataTable schema = new DataTable("SchemaTable");
+            schema.Columns.Add(SchemaTableColumn.ColumnName, typeof(string));
+            schema.Columns.Add(SchemaTableColumn.ColumnOrdinal, typeof(int));
+            schema.Columns.Add(SchemaTableColumn.ColumnSize, typeof(int));
+            schema.Columns.Add(SchemaTableColumn.DataType, typeof(Type));
+            schema.Columns.Add(SchemaTableColumn.AllowDBNull, typeof(bool));
+            for (int i = 0; i < FieldCount; i++)
+                schema.Rows.Add(GetName(i), i, -1, GetFieldType(i), true);
+            return schema;
         }
 
         public override int GetValues(object[] values)
