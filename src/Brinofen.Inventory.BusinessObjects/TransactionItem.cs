@@ -16,6 +16,6 @@ namespace Brinofen.Inventory.BusinessObjects
         public virtual long TransactionSalesItemID { get; set; }
         public virtual string InventoryUnit { get; set; }
         public virtual bool Aggregated { get; set; }
-        public virtual int RevenueCentreID { get; set; }
+        public virtual long RevenueCentreID { get; set; }
     }
 }

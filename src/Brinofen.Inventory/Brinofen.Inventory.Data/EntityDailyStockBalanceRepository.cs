@@ -411,7 +411,7 @@ namespace Brinofen.Inventory.Data
               EntityID=@EntityID
             AND ApplyDate=@ApplyDate
           ) AS stockCount
-          CROSS APPLY fn_PopulateDailyClosingBalanceByItem(@EntityID, stockCount.ItemID, @dayOpen, stockCount.ApplyDate) AS stockUsage
+          CROSS APPLY fn_PopulateDailyClosingBalanceByItem(@EntityID, stockCount.ItemID, @DayOpen, stockCount.ApplyDate) AS stockUsage
 ", sqlConnection, CommandType.Text, transaction);
 				sqlCmd.Parameters.Add(DataHelper.CreateParameter("@EntityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityID)));
 				sqlCmd.Parameters.Add(DataHelper.CreateParameter("@DayOpen", SqlDbType.DateTime, DataHelper.ParameterDbValue(dayOpen)));

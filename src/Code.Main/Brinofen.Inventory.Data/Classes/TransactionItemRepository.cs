@@ -98,7 +98,7 @@ namespace Brinofen.Inventory.Data
 
         public decimal GetCostByGroupByEntityForRange(long entityId, string[] itemGroupIds, DateTimeRange timeRange)
         {
-            string sql = "SELECT CAST(SUM(isnull(s.UsedCost,0)) AS DECIMAL(19,4)) AS ActualCost " +
+            string sql = "SELECT CAST(isnull(SUM(s.UsedCost),0) AS DECIMAL(19,4)) AS ActualCost " +
                 "FROM ( " +
                 "	SELECT	 " +
                 "		t1.ItemID,      " +
@@ -122,7 +122,7 @@ namespace Brinofen.Inventory.Data
 
         public decimal GetCostBySubGroupByEntityForRange(long entityId, string[] itemSubGroupIds, DateTimeRange timeRange)
         {
-            string sql = "SELECT CAST(SUM(isnull(s.UsedCost,0)) AS DECIMAL(19,4)) AS ActualCost " +
+            string sql = "SELECT CAST(isnull(SUM(s.UsedCost),0) AS DECIMAL(19,4)) AS ActualCost " +
                         "FROM ( " +
                         "	SELECT	 " +
                         "		t1.ItemID,      " +
@@ -164,7 +164,7 @@ namespace Brinofen.Inventory.Data
                 foreach (var tradingDay in tradingDays)
                 {
                     decimal cost = new decimal();
-                    cost = this.Session.CreateSQLQuery("SELECT CAST(SUM(isnull(s.UsedCost,0)) AS DECIMAL(19,4)) AS ActualCost " +
+                    cost = this.Session.CreateSQLQuery("SELECT CAST(isnull(SUM(s.UsedCost),0) AS DECIMAL(19,4)) AS ActualCost " +
                                                                                 "FROM ( " +
                                                                                 "	SELECT	 " +
                                                                                 "		t1.ItemID,      " +
@@ -212,7 +212,7 @@ namespace Brinofen.Inventory.Data
                 foreach (var tradingDay in tradingDays)
                 {
                     decimal cost = new decimal();
-                    cost = this.Session.CreateSQLQuery("SELECT CAST(SUM(isnull(s.UsedCost,0)) AS DECIMAL(19,4)) AS ActualCost " +
+                    cost = this.Session.CreateSQLQuery("SELECT CAST(isnull(SUM(s.UsedCost),0) AS DECIMAL(19,4)) AS ActualCost " +
                                                                                             "FROM ( " +
                                                                                             "	SELECT	 " +
                                                                                             "		t1.ItemID,      " +
