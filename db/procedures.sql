@@ -99,11 +99,12 @@ RETURNS TABLE
 AS
 RETURN
 (
-    SELECT EntityID, MIN(DayOpen) AS DayOpen, MAX(DayClose) AS DayClose
-    FROM tbMXDay
-    WHERE CalendarDay >= @StartDate AND CalendarDay < @EndDate
-        AND EntityID IN (SELECT CAST(value AS bigint) FROM STRING_SPLIT(@EntityIds, ','))
-    GROUP BY EntityID
+    SELECT o.EntityID, o.DayOpen, c.DayClose
+    FROM tbMXDay o
+    JOIN tbMXDay c ON c.EntityID = o.EntityID
+    WHERE ',' + REPLACE(@EntityIds, ' ', '') + ',' LIKE '%,' + CAST(o.EntityID AS varchar(20)) + ',%'
+        AND o.CalendarDay = (SELECT MIN(CalendarDay) FROM tbMXDay WHERE EntityID = o.EntityID AND CalendarDay >= @StartDate AND CalendarDay < @EndDate)
+        AND c.CalendarDay = (SELECT MAX(CalendarDay) FROM tbMXDay WHERE EntityID = o.EntityID AND CalendarDay >= @StartDate AND CalendarDay < @EndDate)
 )
 GO
 

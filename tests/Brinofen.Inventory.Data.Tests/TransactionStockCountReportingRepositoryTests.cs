@@ -65,10 +65,11 @@ namespace Brinofen.Inventory.Data.Tests
         [Fact]
         public void GetTransactionStockCountDetailWithVariance_has_no_last_count_for_the_first_count()
         {
-            var lines = repository.GetTransactionStockCountDetailWithVariance(40);
+            var line = repository.GetTransactionStockCountDetailWithVariance(40).Single();
 
-            Assert.Equal(2, lines.Count);
-            Assert.All(lines, l => Assert.Null(l.LastApplyDate));
+            Assert.Equal("Flour", line.Description);
+            Assert.Null(line.LastApplyDate);
+            Assert.Null(line.LastStockCount);
         }
 
         [Fact] // G7.2
