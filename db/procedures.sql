@@ -9,8 +9,6 @@ WHERE ItemID = @ItemId
 ORDER BY SalesItemID
 GO
 
--- TransactionStockCountReportingRepository
-CREATE FUNCTION dbo.fn_GetTransactionStockCountLocationLastApplyDateDetail (@TransactionStockCountLocationID int)
 -- EntityItemRepository, ItemAllocationRepository
 CREATE PROCEDURE dbo.qryRENVATECTask_DiscontinueEntityItemsFromVendorItem
     @EntityID bigint
@@ -56,24 +54,6 @@ RETURNS TABLE
 AS
 RETURN
 (
-    SELECT d.ItemID, d.StockUnit1, d.StockUnit2, d.StockUnit3, l.EntityID,
-        COALESCE(vei.VendorCode, i.ItemCode) AS ItemCode,
-        l.ApplyDate AS LastApplyDate, l.ClerkName, d.StockCount
-    FROM tbTransactionStockCountLocation cur
-    JOIN tbTransactionStockCountLocation l ON l.EntityID = cur.EntityID AND l.Status = 'Applied'
-    JOIN tbTransactionStockCountLocationDetail d ON d.TransactionStockCountLocationID = l.TransactionStockCountLocationID AND d.Apply = 1
-    JOIN tbItem i ON i.ItemID = d.ItemID
-    LEFT JOIN tbVendorEntityItem vei ON vei.VendorEntityItemID = d.VendorEntityItemID
-    WHERE cur.TransactionStockCountLocationID = @TransactionStockCountLocationID
-        AND l.ApplyDate = (SELECT MAX(p.ApplyDate)
-            FROM tbTransactionStockCountLocation p
-            JOIN tbTransactionStockCountLocationDetail pd ON pd.TransactionStockCountLocationID = p.TransactionStockCountLocationID
-            WHERE p.EntityID = cur.EntityID AND p.Status = 'Applied' AND pd.Apply = 1
-                AND pd.ItemID = d.ItemID AND p.ApplyDate < cur.ApplyDate)
-)
-GO
-
-CREATE FUNCTION dbo.fn_dateonly (@Date datetime)
     SELECT CAST(d.ItemId AS int) AS InventoryActivityID, d.EntityID, d.ItemId AS ItemID,
         ISNULL(SUM(d.PurchaseExclReturnsQty), 0) AS PurchaseQty,
         ISNULL(SUM(d.TransferInQty), 0) AS TransferInQty,
@@ -197,6 +177,51 @@ BEGIN
 END
 GO
 
+-- OpeningClosingStockValuesRepository
+CREATE FUNCTION dbo.fn_ListOpeningAndClosingStockValuesUsingSubGroupsCurrentCost (@EntityId bigint, @StartDate datetime, @EndDate datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT d.ItemId AS ItemID,
+        ISNULL(MAX(o.ClosingStockValue), 0) AS TotalOpeningAdjustedStockValue,
+        ISNULL(SUM(d.PurchaseExclReturnsValue), 0) AS PurchaseValue,
+        ISNULL(SUM(d.TransferInValue), 0) AS TransferInValue,
+        ISNULL(SUM(d.TransferOutValue), 0) AS TransferOutValue,
+        ISNULL(MAX(c.ClosingStockValue), 0) AS TotalClosingAdjustedStockValue
+    FROM dbo.tbDailyStockBalance d
+    LEFT JOIN dbo.tbDailyStockBalance o ON o.EntityID = d.EntityID AND o.ItemId = d.ItemId
+        AND o.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay < @StartDate)
+    LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
+        AND c.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay <= @EndDate)
+    WHERE d.EntityID = @EntityId AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
+    GROUP BY d.ItemId
+)
+GO
+
+-- TransactionStockCountReportingRepository
+CREATE FUNCTION dbo.fn_GetTransactionStockCountLocationLastApplyDateDetail (@TransactionStockCountLocationID int)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT d.ItemID, d.StockUnit1, d.StockUnit2, d.StockUnit3, l.EntityID,
+        COALESCE(vei.VendorCode, i.ItemCode) AS ItemCode,
+        l.ApplyDate AS LastApplyDate, l.ClerkName, d.StockCount
+    FROM tbTransactionStockCountLocation cur
+    JOIN tbTransactionStockCountLocation l ON l.EntityID = cur.EntityID AND l.Status = 'Applied'
+    JOIN tbTransactionStockCountLocationDetail d ON d.TransactionStockCountLocationID = l.TransactionStockCountLocationID AND d.Apply = 1
+    JOIN tbItem i ON i.ItemID = d.ItemID
+    LEFT JOIN tbVendorEntityItem vei ON vei.VendorEntityItemID = d.VendorEntityItemID
+    WHERE cur.TransactionStockCountLocationID = @TransactionStockCountLocationID
+        AND l.ApplyDate = (SELECT MAX(p.ApplyDate)
+            FROM tbTransactionStockCountLocation p
+            JOIN tbTransactionStockCountLocationDetail pd ON pd.TransactionStockCountLocationID = p.TransactionStockCountLocationID
+            WHERE p.EntityID = cur.EntityID AND p.Status = 'Applied' AND pd.Apply = 1
+                AND pd.ItemID = d.ItemID AND p.ApplyDate < cur.ApplyDate)
+)
+GO
+
 -- EntityDailyStockBalanceRepository
 CREATE FUNCTION dbo.fn_PopulateDailyClosingBalance (@EntityID bigint, @StartDate datetime, @EndDate datetime)
 RETURNS TABLE
@@ -223,35 +248,6 @@ RETURN
 GO
 
 -- TransactionItemRepository
--- OpeningClosingStockValuesRepository
-CREATE FUNCTION dbo.fn_ListOpeningAndClosingStockValuesUsingSubGroupsCurrentCost (@EntityId bigint, @StartDate datetime, @EndDate datetime)
-RETURNS TABLE
-AS
-RETURN
-(
-    SELECT ei.ItemID,
-        CAST(ISNULL((SELECT TOP 1 o.ClosingStockQty FROM tbDailyStockBalance o
-            JOIN tbMXDay d ON d.EntityID = o.EntityID AND d.CalendarDay = o.BusinessDay
-            WHERE o.EntityID = ei.EntityID AND o.ItemId = ei.ItemID AND d.DayOpen < @StartDate
-            ORDER BY o.BusinessDay DESC), 0) * ei.InventoryUnitCost AS money) AS TotalOpeningAdjustedStockValue,
-        CAST(ISNULL((SELECT SUM(ISNULL(m.PurchaseExclReturnsValue, 0) + ISNULL(m.PurchaseReturnsValue, 0)) FROM tbDailyStockBalance m
-            JOIN tbMXDay d ON d.EntityID = m.EntityID AND d.CalendarDay = m.BusinessDay
-            WHERE m.EntityID = ei.EntityID AND m.ItemId = ei.ItemID AND d.DayOpen >= @StartDate AND d.DayOpen < @EndDate), 0) AS money) AS PurchaseValue,
-        CAST(ISNULL((SELECT SUM(m.TransferInValue) FROM tbDailyStockBalance m
-            JOIN tbMXDay d ON d.EntityID = m.EntityID AND d.CalendarDay = m.BusinessDay
-            WHERE m.EntityID = ei.EntityID AND m.ItemId = ei.ItemID AND d.DayOpen >= @StartDate AND d.DayOpen < @EndDate), 0) AS money) AS TransferInValue,
-        CAST(ISNULL((SELECT SUM(m.TransferOutValue) FROM tbDailyStockBalance m
-            JOIN tbMXDay d ON d.EntityID = m.EntityID AND d.CalendarDay = m.BusinessDay
-            WHERE m.EntityID = ei.EntityID AND m.ItemId = ei.ItemID AND d.DayOpen >= @StartDate AND d.DayOpen < @EndDate), 0) AS money) AS TransferOutValue,
-        CAST(ISNULL((SELECT TOP 1 c.ClosingStockQty FROM tbDailyStockBalance c
-            JOIN tbMXDay d ON d.EntityID = c.EntityID AND d.CalendarDay = c.BusinessDay
-            WHERE c.EntityID = ei.EntityID AND c.ItemId = ei.ItemID AND d.DayOpen < @EndDate
-            ORDER BY c.BusinessDay DESC), 0) * ei.InventoryUnitCost AS money) AS TotalClosingAdjustedStockValue
-    FROM tbEntityItem ei
-    WHERE ei.EntityID = @EntityId
-)
-GO
-
 CREATE FUNCTION dbo.fn_GetTradingForCalendarDayRangeForMultipleEntities (@EntityIds varchar(max), @StartDate datetime, @EndDate datetime)
 RETURNS TABLE
 AS
@@ -266,14 +262,13 @@ RETURN
 )
 GO
 
-CREATE FUNCTION dbo.fn_GetCalendarDayListForTradingDayRange (@EntityID bigint, @Start datetime, @End datetime)
+CREATE FUNCTION dbo.fn_GetCalendarDayListForTradingDayRange (@EntityID bigint, @StartDate datetime, @EndDate datetime)
 RETURNS TABLE
 AS
 RETURN
 (
-    SELECT CalendarDay
-    FROM tbMXDay
-    WHERE EntityID = @EntityID AND DayOpen <= @End AND DayClose >= @Start
+    SELECT CalendarDay FROM dbo.tbMXDay
+    WHERE EntityID = @EntityID AND DayOpen <= @EndDate AND (DayClose > @StartDate OR DayClose IS NULL)
 )
 GO
 
@@ -283,19 +278,4 @@ AS
 UPDATE tbVendorEntityItem SET MinLevel = NULL, MaxLevel = NULL
 WHERE MinLevel IS NOT NULL OR MaxLevel IS NOT NULL
 SELECT @@ROWCOUNT AS ClearedRows
-GO
-    SELECT d.ItemId AS ItemID,
-        ISNULL(MAX(o.ClosingStockValue), 0) AS TotalOpeningAdjustedStockValue,
-        ISNULL(SUM(d.PurchaseExclReturnsValue), 0) AS PurchaseValue,
-        ISNULL(SUM(d.TransferInValue), 0) AS TransferInValue,
-        ISNULL(SUM(d.TransferOutValue), 0) AS TransferOutValue,
-        ISNULL(MAX(c.ClosingStockValue), 0) AS TotalClosingAdjustedStockValue
-    FROM dbo.tbDailyStockBalance d
-    LEFT JOIN dbo.tbDailyStockBalance o ON o.EntityID = d.EntityID AND o.ItemId = d.ItemId
-        AND o.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay < @StartDate)
-    LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
-        AND c.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay <= @EndDate)
-    WHERE d.EntityID = @EntityId AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
-    GROUP BY d.ItemId
-)
 GO

@@ -20,7 +20,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbItem (ItemID, ClassCode, GroupID, SubGroupID, IncludeInForecast) VALUES (100, 'IV', 1, 5, 0), (101, 'IV', 2, 6, 0), (102, 'NI', 1, 5, 0);
                 INSERT INTO tbMXDay (EntityID, CalendarDay, DayOpen, DayClose) VALUES
                     (1, '2024-02-29 00:00:00', '2024-02-29 06:00:00', '2024-03-01 02:00:00'), (1, '2024-03-01 00:00:00', '2024-03-01 06:00:00', '2024-03-02 02:00:00'),
-                    (1, '2024-03-02 00:00:00', '2024-03-02 06:00:00', '2024-03-03 02:00:00'), (2, '2024-03-01 00:00:00', '2024-03-01 07:00:00', '2024-03-01 23:00:00');
+                    (1, '2024-03-02 00:00:00', '2024-03-02 06:00:00', '2024-03-03 02:00:00'), (2, '2024-03-01 00:00:00', '2024-03-01 00:00:00', '2024-03-01 23:00:00');
                 INSERT INTO tbTransactionSalesItem (TransactionSalesItemID, SystemTransactionID) VALUES (500, 5), (501, 6);
                 INSERT INTO tbTransactionItem (EntityID, ItemID, BusinessDay, TransactionTime, Quantity, InventoryCost, TransactionSalesItemID, InventoryUnit, Aggregated, RevenueCentreID) VALUES
                     (1, 100, '2024-03-01 00:00:00', '2024-03-01 12:00:00', 2, 3, 500, 'kg', 1, 7),
@@ -29,10 +29,9 @@ namespace Brinofen.Inventory.Data.Tests
                     (1, 101, '2024-03-01 00:00:00', '2024-03-01 13:00:00', 4, 2, 500, 'l', 0, 7),
                     (1, 100, '2024-02-29 00:00:00', '2024-03-01 01:00:00', 9, 90, 501, 'kg', 0, 7),
                     (2, 100, '2024-03-01 00:00:00', '2024-03-01 12:00:00', 8, 80, 500, 'kg', 0, 7);
-                INSERT INTO tbEntityItem (EntityID, ItemID, InventoryUnitCost) VALUES (1, 100, 2), (1, 101, 3), (1, 102, 1), (2, 100, 2);
-                INSERT INTO tbDailyStockBalance (EntityID, BusinessDay, ItemId, PurchaseExclReturnsValue, TransferInValue, TransferOutValue, ClosingStockQty) VALUES
-                    (1, '2024-02-29 00:00:00', 100, 0, 0, 0, 10), (1, '2024-03-01 00:00:00', 100, 6, 2, -1, 12), (1, '2024-03-02 00:00:00', 100, 0, 0, 0, 9),
-                    (1, '2024-03-01 00:00:00', 101, 30, 0, 0, 1), (1, '2024-03-01 00:00:00', 102, 40, 0, 0, 1), (2, '2024-03-01 00:00:00', 100, 14, 0, 0, 5)");
+                INSERT INTO tbDailyStockBalance (EntityID, BusinessDay, ItemId, PurchaseExclReturnsValue, TransferInValue, TransferOutValue, ClosingStockValue) VALUES
+                    (1, '2024-02-29 00:00:00', 100, 0, 0, 0, 20), (1, '2024-03-01 00:00:00', 100, 6, 2, -1, 24), (1, '2024-03-02 00:00:00', 100, 0, 0, 0, 18),
+                    (1, '2024-03-01 00:00:00', 101, 30, 0, 0, 3), (1, '2024-03-01 00:00:00', 102, 40, 0, 0, 1), (2, '2024-03-01 00:00:00', 100, 14, 0, 0, 10)");
         }
 
         [Fact] // G7.11
@@ -76,7 +75,7 @@ namespace Brinofen.Inventory.Data.Tests
         {
             var range = new DateTimeRange(March1, March1.AddDays(1));
 
-            Assert.Equal(new Dictionary<long, decimal> { { 1, 3m }, { 2, 4m } }, repository.GetCostByGroupForMultipleEntitiesForRange(new List<long> { 1, 2 }, new[] { "1" }, range));
+            Assert.Equal(new Dictionary<long, decimal> { { 1, 6m }, { 2, 4m } }, repository.GetCostByGroupForMultipleEntitiesForRange(new List<long> { 1, 2 }, new[] { "1" }, range));
             Assert.Equal(new Dictionary<long, decimal> { { 1, 0m } }, repository.GetCostBySubGroupForMultipleEntitiesForRange(new List<long> { 1 }, new[] { "99" }, range));
         }
 
