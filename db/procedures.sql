@@ -399,3 +399,74 @@ WHERE sa.EntityID = @EntityID AND sa.StockAdjustType = 'TRX_FOOD_DONATION_TYPE'
 GROUP BY sa.ItemID, i.ItemCode, i.Description
 ORDER BY i.ItemCode
 GO
+
+-- TransactionStockCountReportingRepository
+CREATE FUNCTION dbo.fn_GetTransactionStockCountLocationLastApplyDateDetail (@TransactionStockCountLocationID int)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT d.ItemID, d.StockUnit1, d.StockUnit2, d.StockUnit3, l.EntityID,
+        COALESCE(vei.VendorCode, i.ItemCode) AS ItemCode,
+        l.ApplyDate AS LastApplyDate, l.ClerkName, d.StockCount
+    FROM tbTransactionStockCountLocation cur
+    JOIN tbTransactionStockCountLocation l ON l.EntityID = cur.EntityID AND l.Status = 'Applied'
+    JOIN tbTransactionStockCountLocationDetail d ON d.TransactionStockCountLocationID = l.TransactionStockCountLocationID AND d.Apply = 1
+    JOIN tbItem i ON i.ItemID = d.ItemID
+    LEFT JOIN tbVendorEntityItem vei ON vei.VendorEntityItemID = d.VendorEntityItemID
+    WHERE cur.TransactionStockCountLocationID = @TransactionStockCountLocationID
+        AND l.ApplyDate = (SELECT MAX(p.ApplyDate)
+            FROM tbTransactionStockCountLocation p
+            JOIN tbTransactionStockCountLocationDetail pd ON pd.TransactionStockCountLocationID = p.TransactionStockCountLocationID
+            WHERE p.EntityID = cur.EntityID AND p.Status = 'Applied' AND pd.Apply = 1
+                AND pd.ItemID = d.ItemID AND p.ApplyDate < cur.ApplyDate)
+)
+GO
+
+-- EntityDailyStockBalanceRepository
+CREATE FUNCTION dbo.fn_PopulateDailyClosingBalance (@EntityID bigint, @StartDate datetime, @EndDate datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT ItemId, EntityID,
+        SUM(PurchaseExclReturnsValue) AS PurchaseExclReturnsValue, SUM(PurchaseExclReturnsQty) AS PurchaseExclReturnsQty,
+        SUM(PurchaseReturnsValue) AS PurchaseReturnsValue, SUM(PurchaseReturnsQty) AS PurchaseReturnsQty,
+        SUM(TransferInValue) AS TransferInValue, SUM(TransferInQty) AS TransferInQty,
+        SUM(TransferOutValue) AS TransferOutValue, SUM(TransferOutQty) AS TransferOutQty,
+        SUM(BOMMakeValue) AS BOMMakeValue, SUM(BOMMakeQty) AS BOMMakeQty,
+        SUM(BOMUseValue) AS BOMUseValue, SUM(BOMUseQty) AS BOMUseQty,
+        SUM(SalesValue) AS SalesValue, SUM(SalesQty) AS SalesQty,
+        SUM(WasteValue) AS WasteValue, SUM(WasteQty) AS WasteQty,
+        SUM(SamplingValue) AS SamplingValue, SUM(SamplingQty) AS SamplingQty,
+        SUM(OtherAdjustValue) AS OtherAdjustValue, SUM(OtherAdjustQty) AS OtherAdjustQty,
+        SUM(DispatchValue) AS DispatchValue, SUM(DispatchQty) AS DispatchQty,
+        SUM(FinishedWasteValue) AS FinishedWasteValue, SUM(FinishedWasteQty) AS FinishedWasteQty
+    FROM tbDailyStockBalance
+    WHERE EntityID = @EntityID AND BusinessDay >= @StartDate AND BusinessDay < @EndDate
+    GROUP BY ItemId, EntityID
+)
+GO
+
+-- TransactionItemRepository
+CREATE FUNCTION dbo.fn_GetTradingForCalendarDayRangeForMultipleEntities (@EntityIds varchar(max), @StartDate datetime, @EndDate datetime)
+RETURNS TABLE
+AS
+RETURN
+(
+    SELECT o.EntityID, o.DayOpen, c.DayClose
+    FROM tbMXDay o
+    JOIN tbMXDay c ON c.EntityID = o.EntityID
+    WHERE ',' + REPLACE(@EntityIds, ' ', '') + ',' LIKE '%,' + CAST(o.EntityID AS varchar(20)) + ',%'
+        AND o.CalendarDay = (SELECT MIN(CalendarDay) FROM tbMXDay WHERE EntityID = o.EntityID AND CalendarDay >= @StartDate AND CalendarDay < @EndDate)
+        AND c.CalendarDay = (SELECT MAX(CalendarDay) FROM tbMXDay WHERE EntityID = o.EntityID AND CalendarDay >= @StartDate AND CalendarDay < @EndDate)
+)
+GO
+
+-- VendorEntityItemRepository
+CREATE PROCEDURE dbo.qryMMSVendorEntityItem_ClearMinMax
+AS
+UPDATE tbVendorEntityItem SET MinLevel = NULL, MaxLevel = NULL
+WHERE MinLevel IS NOT NULL OR MaxLevel IS NOT NULL
+SELECT @@ROWCOUNT AS ClearedRows
+GO
