@@ -211,10 +211,13 @@ RETURN
         ISNULL(MAX(c.ClosingStockValue), 0) AS TotalClosingAdjustedStockValue
     FROM dbo.tbDailyStockBalance d
     LEFT JOIN dbo.tbDailyStockBalance o ON o.EntityID = d.EntityID AND o.ItemId = d.ItemId
-        AND o.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay < @StartDate)
+        AND o.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND
+            BusinessDay < (SELECT MIN(CalendarDay) FROM dbo.tbMXDay WHERE EntityID = @EntityId AND DayOpen >= @StartDate AND DayOpen <= @EndDate))
     LEFT JOIN dbo.tbDailyStockBalance c ON c.EntityID = d.EntityID AND c.ItemId = d.ItemId
-        AND c.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND BusinessDay <= @EndDate)
-    WHERE d.EntityID = @EntityId AND d.BusinessDay >= @StartDate AND d.BusinessDay <= @EndDate
+        AND c.BusinessDay = (SELECT MAX(BusinessDay) FROM dbo.tbDailyStockBalance WHERE EntityID = d.EntityID AND ItemId = d.ItemId AND
+            BusinessDay <= (SELECT MAX(CalendarDay) FROM dbo.tbMXDay WHERE EntityID = @EntityId AND DayOpen >= @StartDate AND DayOpen <= @EndDate))
+    WHERE d.EntityID = @EntityId AND d.BusinessDay >= (SELECT MIN(CalendarDay) FROM dbo.tbMXDay WHERE EntityID = @EntityId AND DayOpen >= @StartDate AND DayOpen <= @EndDate)
+        AND d.BusinessDay <= (SELECT MAX(CalendarDay) FROM dbo.tbMXDay WHERE EntityID = @EntityId AND DayOpen >= @StartDate AND DayOpen <= @EndDate)
     GROUP BY d.ItemId
 )
 GO
@@ -244,10 +247,14 @@ AS
 RETURN
 (
     SELECT @ItemID AS ItemID, @EntityID AS EntityID,
-        (SELECT ISNULL(SUM(TotalInventoryCost), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt >= 0) AS PurchaseExclReturnsValue,
-        (SELECT ISNULL(SUM(InventoryAmt), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt >= 0) AS PurchaseExclReturnsQty,
-        (SELECT ISNULL(-SUM(TotalInventoryCost), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt < 0) AS PurchaseReturnsValue,
-        (SELECT ISNULL(-SUM(InventoryAmt), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt < 0) AS PurchaseReturnsQty,
+        (SELECT ISNULL(SUM(TotalInventoryCost), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt >= 0)
+            + (SELECT ISNULL(SUM(StockAdjust_Amt), 0) FROM dbo.tbTransactionStockAdjust WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND StockAdjustType = 'TRX_PURCHASE_TYPE') AS PurchaseExclReturnsValue,
+        (SELECT ISNULL(SUM(InventoryAmt), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt >= 0)
+            + (SELECT ISNULL(SUM(StockAdjust_Qty), 0) FROM dbo.tbTransactionStockAdjust WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND StockAdjustType = 'TRX_PURCHASE_TYPE') AS PurchaseExclReturnsQty,
+        (SELECT ISNULL(-SUM(TotalInventoryCost), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt < 0)
+            + (SELECT ISNULL(SUM(StockAdjust_Amt), 0) FROM dbo.tbTransactionStockAdjust WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND StockAdjustType = 'TRX_IV_PURCHASE_RETURN_TYPE') AS PurchaseReturnsValue,
+        (SELECT ISNULL(-SUM(InventoryAmt), 0) FROM dbo.tbTransactionReceiveLog WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND InventoryAmt < 0)
+            + (SELECT ISNULL(SUM(StockAdjust_Qty), 0) FROM dbo.tbTransactionStockAdjust WHERE EntityID = @EntityID AND ItemID = @ItemID AND ApplyDate >= @StartDate AND ApplyDate < @EndDate AND StockAdjustType = 'TRX_IV_PURCHASE_RETURN_TYPE') AS PurchaseReturnsQty,
         (SELECT ISNULL(SUM(d.TransferCost), 0) FROM dbo.tbTransactionTransfer t JOIN dbo.tbTransactionTransferDetail d ON d.TransactionTransferID = t.TransactionTransferID
             WHERE t.TransferToEntityID = @EntityID AND d.ItemID = @ItemID AND t.TransferStatus = 'Received' AND t.ReceiveDate >= @StartDate AND t.ReceiveDate < @EndDate) AS TransferInValue,
         (SELECT ISNULL(SUM(d.TransferQty), 0) FROM dbo.tbTransactionTransfer t JOIN dbo.tbTransactionTransferDetail d ON d.TransactionTransferID = t.TransactionTransferID

@@ -833,14 +833,6 @@ CREATE TABLE tbEntityItemClass (
 )
 GO
 
-CREATE TABLE tbDLPSExportItem (
-    DLPSExportItemId bigint NOT NULL PRIMARY KEY,
-    EntityId bigint NULL,
-    BusinessDate datetime NULL,
-    DisplayItemTypeId smallint NULL
-)
-GO
-
 CREATE TABLE tbSalesItemProductCostClassification (
     SalesItemID bigint NOT NULL PRIMARY KEY,
     ProductCostClassificationID bigint NULL

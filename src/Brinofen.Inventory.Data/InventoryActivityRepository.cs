@@ -24,6 +24,7 @@ namespace Brinofen.Inventory.Data
         {
             using (var transaction = Session.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
+                Session.Clear();
                 var results = Session.CreateSQLQuery(
                    "select * from fn_InventoryActivity_GetInventoryData_BRARITIA(:EntityID, :WeekStartDate, :WeekEndDate)")
                    .AddEntity(typeof(InventoryActivity))

@@ -307,7 +307,12 @@ namespace SqlServer
                 return TypeOf(end < 0 ? inner : Regex.Replace(TSql.Items(inner.Substring(start, end - start))[0], @"\s+(AS\s+)?\[?\w+\]?\s*$", ""), true);
             }
             if (Regex.IsMatch(top, @"^CASE\b", Options))
-                return (m = Regex.Match(expr, @"\bTHEN\s+(?<value>.*?)\s*(\bWHEN\b|\bELSE\b|\bEND\s*$)", Options)).Success ? TypeOf(m.Groups["value"].Value, true) : null;
+            {
+                // the THEN and ELSE value of highest precedence, as in T-SQL; unknown if any of them is
+                List<Type> values = Regex.Matches(top, @"\b(THEN|ELSE)\s+(?<value>.*?)\s*(?=\bWHEN\b|\bELSE\b|\bEND\s*$)", Options)
+                    .Select(v => TypeOf(expr.Substring(v.Groups["value"].Index, v.Groups["value"].Length), true)).ToList();
+                return values.Contains(null) ? null : new[] { typeof(DateTime), typeof(double), typeof(decimal), typeof(long), typeof(int), typeof(short), typeof(byte), typeof(bool), typeof(string) }.FirstOrDefault(values.Contains);
+            }
             List<int> operators = Regex.Matches(top, @"(?<=[\w\)\]'@]\s*)[-+*/%](?!\s*$)").Select(o => o.Index).ToList();
             if (operators.Count > 0)
             {

@@ -51,14 +51,13 @@ namespace Brinofen.Inventory.Data.Tests
         }
 
         [Fact] // G1.13
-        public void GetForExport_returns_the_export_rows_of_the_type()
+        public void GetForExport_returns_the_saved_items_of_the_entity_day_and_type()
         {
-            Execute(@"INSERT INTO tbDLPSExportItem (DLPSExportItemId, EntityId, BusinessDate, DisplayItemTypeId) VALUES
-                (1, 1, '2024-03-01', 1), (2, 1, '2024-03-01', 2), (3, 1, '2024-02-29', 1), (4, 1, '2024-03-01', 1)");
+            var repository = new DLPSDisplayItemRepository(Session);
+            repository.SaveList(new[] { new DLPSDisplayItem { EntityId = 1, BusinessDate = Day, ProductionItemId = 106, Alias = "Salad", Interval = 12,
+                BatchValueText = "B1", PanCountText = "P1", DisplayItemType = 1 } });
 
-            var rows = new DLPSDisplayItemRepository(Session).GetForExport(1, Day, 1);
-
-            Assert.Equal(new[] { 1L, 4L }, rows.Select(r => r.Id).OrderBy(id => id));
+            Assert.Equal(new[] { 1L, 2L, 3L, 7L }, repository.GetForExport(1, Day, 1).Select(r => r.Id).OrderBy(id => id));
         }
 
         [Fact] // G1.14

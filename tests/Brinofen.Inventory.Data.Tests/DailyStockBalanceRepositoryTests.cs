@@ -91,16 +91,17 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbTransactionItemBOM (TransactionItemBOMMakeId, ItemID, InventoryUnitAmount, InventoryCost) VALUES (1, 1, 0.5, 1.25);
                 INSERT INTO tbTransactionItem (EntityID, ItemID, BusinessDay, TransactionTime, Quantity, InventoryCost) VALUES (5, 1, '2024-01-02', '2024-01-02 13:00', 4, 10);
                 INSERT INTO tbTransactionStockAdjust (EntityID, ItemID, ApplyDate, StockAdjustType, StockAdjust_Qty, StockAdjust_Amt)
-                    VALUES (5, 1, '2024-01-02 14:00', 'TRX_SPOILAGE_TYPE', 1, 2.5), (5, 1, '2024-01-02 14:00', 'TRX_SAMPLING_TYPE', 0.25, 0.5), (5, 1, '2024-01-02 15:00', 'TRX_INTERNAL_USE_TYPE', 2, 5);
+                    VALUES (5, 1, '2024-01-02 14:00', 'TRX_SPOILAGE_TYPE', 1, 2.5), (5, 1, '2024-01-02 14:00', 'TRX_SAMPLING_TYPE', 0.25, 0.5), (5, 1, '2024-01-02 15:00', 'TRX_INTERNAL_USE_TYPE', 2, 5),
+                    (5, 1, '2024-01-02 15:00', 'TRX_PURCHASE_TYPE', 4, 8), (5, 1, '2024-01-02 15:00', 'TRX_IV_PURCHASE_RETURN_TYPE', 1, 2);
                 INSERT INTO tbTransactionFulfillmentDispatchLog (EntityID, ItemID, DispatchDate, DispatchInvQty, DispatchCost) VALUES (5, 1, '2024-01-02 16:00', 3, 7.5)");
 
             DailyStockBalance totals = repository.GetStockAdjustmentValuesByItem(5, 1, Day, Day.AddDays(1));
 
             Assert.Equal(1L, totals.ItemId);
-            Assert.Equal(new double?[] { 10, 2, 3, 1, 0, 0.5, 4, 1, 0.25, 2, 3 },
+            Assert.Equal(new double?[] { 14, 3, 3, 1, 0, 0.5, 4, 1, 0.25, 2, 3 },
                 new[] { totals.PurchaseExclReturnsQty, totals.PurchaseReturnsQty, totals.TransferInQty, totals.TransferOutQty, totals.BOMMakeQty, totals.BOMUseQty,
                     totals.SalesQty, totals.WasteQty, totals.SamplingQty, totals.OtherAdjustQty, totals.DispatchQty });
-            Assert.Equal(new decimal?[] { 25m, 5m, 6m, 2m, 1.25m, 10m, 2.5m, 7.5m },
+            Assert.Equal(new decimal?[] { 33m, 7m, 6m, 2m, 1.25m, 10m, 2.5m, 7.5m },
                 new[] { totals.PurchaseExclReturnsValue, totals.PurchaseReturnsValue, totals.TransferInValue, totals.TransferOutValue, totals.BOMUseValue,
                     totals.SalesValue, totals.WasteValue, totals.DispatchValue });
             Assert.Null(totals.BusinessDay);

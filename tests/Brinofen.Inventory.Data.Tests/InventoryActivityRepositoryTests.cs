@@ -35,6 +35,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((15.0, 2.0, 1.0, 7.0, 1.0, 7.0),
                 (flour.PurchaseQty, flour.TransferInQty, flour.TransferOutQty, flour.SalesQty, flour.WasteQty, flour.ClosingStockQty));
             Assert.Equal((0.0, 2.0, 4.0), (rows[1].PurchaseQty, rows[1].SalesQty, rows[1].ClosingStockQty));
+            Assert.Equal(99.0, repository.GetInventoryActivityDataBRARITIA(2, Start, End).Single().SalesQty);
         }
 
         [Fact]

@@ -16,7 +16,9 @@ namespace Brinofen.Inventory.Data.Tests
                 (5, '2024-03-03 00:00:00', 9, 1000, 0, 0, 1110),
                 (5, '2024-02-28 00:00:00', 10, 0, 0, 0, 50),
                 (5, '2024-03-02 00:00:00', 10, 30, 0, -10, 60),
-                (6, '2024-03-01 00:00:00', 9, 500, 0, 0, 0)");
+                (6, '2024-03-01 00:00:00', 9, 500, 0, 0, 0);
+                INSERT INTO tbMXDay (EntityID, CalendarDay, DayOpen, DayClose) VALUES
+                (5, '2024-03-01 00:00:00', '2024-03-01 06:00:00', '2024-03-02 02:00:00'), (5, '2024-03-02 00:00:00', '2024-03-02 06:00:00', '2024-03-03 02:00:00')");
 
             var cost = new OpeningClosingStockValuesRepository(Session).GetTotalActualCost(5, new DateTimeRange(new DateTime(2024, 3, 1), new DateTime(2024, 3, 2, 23, 59, 59)));
 

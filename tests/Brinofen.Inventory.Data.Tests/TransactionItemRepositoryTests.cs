@@ -75,8 +75,8 @@ namespace Brinofen.Inventory.Data.Tests
         {
             var range = new DateTimeRange(March1, March1.AddDays(1));
 
-            Assert.Equal(new Dictionary<long, decimal> { { 1, 6m }, { 2, 4m } }, repository.GetCostByGroupForMultipleEntitiesForRange(new List<long> { 1, 2 }, new[] { "1" }, range));
-            Assert.Equal(new Dictionary<long, decimal> { { 1, 0m } }, repository.GetCostBySubGroupForMultipleEntitiesForRange(new List<long> { 1 }, new[] { "99" }, range));
+            Assert.Equal(new Dictionary<long, decimal> { { 1, 3m }, { 2, 4m } }, repository.GetCostByGroupForMultipleEntitiesForRange(new List<long> { 1, 2 }, new[] { "1" }, range));
+            Assert.Equal(new Dictionary<long, decimal> { { 1, 3m } }, repository.GetCostBySubGroupForMultipleEntitiesForRange(new List<long> { 1 }, new[] { "5" }, range));
         }
 
         [Fact] // G7.15
