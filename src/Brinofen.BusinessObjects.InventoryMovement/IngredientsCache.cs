@@ -7,6 +7,11 @@ namespace Brinofen.BusinessObjects.InventoryMovement
     {
         public IngredientsCache(bool flag, List<Brinofen.BusinessObjects.IIngredients> ingredients, Brinofen.BusinessObjects.IIngredients.IngredientsType type)
         {
+            Ingredients = ingredients;
+            IngredientsType = type;
         }
+
+        public List<Brinofen.BusinessObjects.IIngredients> Ingredients { get; set; }
+        public Brinofen.BusinessObjects.IIngredients.IngredientsType IngredientsType { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System.Data;
+using Brinofen.Common.Data;
 
 namespace Brinofen.BusinessObjects.InventoryMovement
 {
@@ -7,6 +8,11 @@ namespace Brinofen.BusinessObjects.InventoryMovement
     {
         public SalesItemPollingInfo(IDataReader reader, bool flag)
         {
+            SalesItemID = DataHelper.TryGetValueFromReader<long>(reader, "SalesItemID");
+            PLStatus = DataHelper.TryGetValueFromReader<int?>(reader, "PLStatus");
         }
+
+        public long SalesItemID { get; set; }
+        public int? PLStatus { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System.Data;
+using Brinofen.Common.Data;
 
 namespace Brinofen.BusinessObjects.InventoryMovement
 {
@@ -7,6 +8,13 @@ namespace Brinofen.BusinessObjects.InventoryMovement
     {
         public UOMConversion(IDataReader reader, bool flag)
         {
+            FromUnit = DataHelper.TryGetValueFromReader<long>(reader, "FromUnit");
+            ToUnit = DataHelper.TryGetValueFromReader<long>(reader, "ToUnit");
+            ConversionRate = DataHelper.TryGetValueFromReader<double?>(reader, "ConversionRate");
         }
+
+        public long FromUnit { get; set; }
+        public long ToUnit { get; set; }
+        public double? ConversionRate { get; set; }
     }
 }

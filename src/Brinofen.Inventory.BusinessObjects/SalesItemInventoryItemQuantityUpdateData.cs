@@ -8,6 +8,9 @@ namespace Brinofen.Inventory.BusinessObjects
     {
         public SalesItemInventoryItemQuantityUpdateData(long entityId, long itemId, long salesItemId)
         {
+            EntityId = entityId;
+            ItemId = itemId;
+            SalesItemId = salesItemId;
             EntityIds = new List<long>();
             SalesItems = new Dictionary<long, SalesItemPollingInfo>();
             Items = new List<Brinofen.BusinessObjects.Item>();
@@ -16,6 +19,9 @@ namespace Brinofen.Inventory.BusinessObjects
             UnitOfMeasureConversions = new List<UOMConversion>();
         }
 
+        public long EntityId { get; set; }
+        public long ItemId { get; set; }
+        public long SalesItemId { get; set; }
         public List<long> EntityIds { get; set; }
         public Dictionary<long, SalesItemPollingInfo> SalesItems { get; set; }
         public List<Brinofen.BusinessObjects.Item> Items { get; set; }
