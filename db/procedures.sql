@@ -470,3 +470,85 @@ UPDATE tbVendorEntityItem SET MinLevel = NULL, MaxLevel = NULL
 WHERE MinLevel IS NOT NULL OR MaxLevel IS NOT NULL
 SELECT @@ROWCOUNT AS ClearedRows
 GO
+
+-- SalesItemInventoryItemQuantityRepository
+CREATE PROCEDURE dbo.qryRENVATECSalesItemInventoryItemQuantity_ListByEntityItemSalesItem
+    @EntityId bigint,
+    @ItemId bigint,
+    @SalesItemId bigint,
+    @DateTime datetime
+AS
+DECLARE @SalesItems TABLE (SalesItemID bigint)
+INSERT INTO @SalesItems (SalesItemID)
+SELECT SalesItemID FROM dbo.tbSalesItem
+WHERE SalesItemID = @SalesItemId
+    OR SalesItemID IN (SELECT SalesItemID FROM dbo.tbSalesItemRecipe
+                       WHERE ItemID = @ItemId OR ItemID IN (SELECT BOMID FROM dbo.tbItemBOM WHERE ItemID = @ItemId))
+SELECT DISTINCT es.EntityID
+FROM dbo.tbEntitySalesItem es
+WHERE es.SalesItemID IN (SELECT SalesItemID FROM @SalesItems)
+    AND (@EntityId = 0 OR es.EntityID = @EntityId)
+    AND NOT EXISTS (SELECT * FROM dbo.tbSalesItemInventoryItemQuantity q
+                    WHERE q.EntityId = es.EntityID AND q.SalesItemId = es.SalesItemID AND q.LastUpdated >= @DateTime)
+ORDER BY es.EntityID
+SELECT SalesItemID, PLStatus
+FROM dbo.tbSalesItem
+WHERE SalesItemID IN (SELECT SalesItemID FROM @SalesItems)
+ORDER BY SalesItemID
+SELECT ItemID, IncludeInForecast, ItemType
+FROM dbo.tbItem
+WHERE ItemID IN (SELECT r.ItemID FROM dbo.tbSalesItemRecipe r WHERE r.SalesItemID IN (SELECT SalesItemID FROM @SalesItems))
+    OR ItemID IN (SELECT b.ItemID FROM dbo.tbItemBOM b JOIN dbo.tbSalesItemRecipe r ON r.ItemID = b.BOMID
+                  WHERE r.SalesItemID IN (SELECT SalesItemID FROM @SalesItems))
+ORDER BY ItemID
+SELECT SalesItemID
+FROM dbo.tbSalesItemRecipe
+WHERE SalesItemID IN (SELECT SalesItemID FROM @SalesItems)
+ORDER BY SalesItemID
+SELECT BOMID, ItemID
+FROM dbo.tbItemBOM
+WHERE BOMID IN (SELECT r.ItemID FROM dbo.tbSalesItemRecipe r WHERE r.SalesItemID IN (SELECT SalesItemID FROM @SalesItems))
+ORDER BY BOMID, ItemID
+SELECT FromUnit, ToUnit, fConversionRate AS ConversionRate
+FROM dbo.tbUnit
+ORDER BY FromUnit, ToUnit
+GO
+
+CREATE PROCEDURE dbo.qryRENVATECSalesItemInventoryItemQuantity_ListEntityItemsPollingInfo
+    @EntityIds UDT_ListOfLong READONLY,
+    @ItemIds UDT_ListOfLong READONLY
+AS
+SELECT *
+FROM dbo.tbEntityItem
+WHERE EntityID IN (SELECT Value FROM @EntityIds)
+    AND ItemID IN (SELECT Value FROM @ItemIds)
+ORDER BY EntityID, ItemID
+GO
+
+CREATE PROCEDURE dbo.qryRENVATECSalesItemInventoryItemQuantity_ListEntitySalesItemsIdsForUpdate
+    @EntityIds UDT_ListOfLong READONLY,
+    @SalesItemIds UDT_ListOfLong READONLY,
+    @DateTime datetime
+AS
+SELECT DISTINCT es.EntityID, es.SalesItemID
+FROM dbo.tbEntitySalesItem es
+WHERE es.EntityID IN (SELECT Value FROM @EntityIds)
+    AND es.SalesItemID IN (SELECT Value FROM @SalesItemIds)
+    AND NOT EXISTS (SELECT * FROM dbo.tbSalesItemInventoryItemQuantity q
+                    WHERE q.EntityId = es.EntityID AND q.SalesItemId = es.SalesItemID AND q.LastUpdated >= @DateTime)
+ORDER BY es.EntityID, es.SalesItemID
+GO
+
+CREATE PROCEDURE dbo.qryRENVATECSalesItemInventoryItemQuantity_UpdateByDataTable
+    @SalesItemQuantities UDT_SalesItemInventoryItemQuantity READONLY,
+    @LastUpdated datetime
+AS
+DELETE FROM dbo.tbSalesItemInventoryItemQuantity
+WHERE EXISTS (SELECT * FROM @SalesItemQuantities s
+              WHERE s.EntityId = tbSalesItemInventoryItemQuantity.EntityId AND s.SalesItemId = tbSalesItemInventoryItemQuantity.SalesItemId
+                  AND s.ItemId = tbSalesItemInventoryItemQuantity.ItemId
+                  AND (s.ServiceType = tbSalesItemInventoryItemQuantity.ServiceType OR s.ServiceType IS NULL AND tbSalesItemInventoryItemQuantity.ServiceType IS NULL))
+INSERT INTO dbo.tbSalesItemInventoryItemQuantity (EntityId, SalesItemId, ItemId, Quantity, ServiceType, LastUpdated)
+SELECT EntityId, SalesItemId, ItemId, Quantity, ServiceType, @LastUpdated
+FROM @SalesItemQuantities
+GO
