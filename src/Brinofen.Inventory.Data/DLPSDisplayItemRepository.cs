@@ -125,6 +125,7 @@ namespace Brinofen.Inventory.Data
 	        }
 	        catch (Exception ex)
 	        {
+	            DataHelper.CloseConnection(conn);
 	            if (DataHelper.HandleException(ex)) throw;
 	        }
 
@@ -236,7 +237,7 @@ namespace Brinofen.Inventory.Data
         private static string CreateInsertSql(DLPSDisplayItem item)
         {
             //using string.format, embed escaping in sql to avoid sql injection
-            return string.Format(
+            return string.Format(CultureInfo.InvariantCulture,
 @"Insert Into 
  dbo.tbDLPSDisplayItem (EntityId,
   BusinessDate,
@@ -256,7 +257,7 @@ namespace Brinofen.Inventory.Data
   SalesItemId)
   Values
  ({0},
- '{1}',
+ '{1:yyyy-MM-ddTHH:mm:ss.fff}',
  {2},
  '{3}',
  {4},
@@ -283,8 +284,8 @@ item.PanCountText.Replace("'", "''"), //Escape single quotes
 (item.DisplayColor + string.Empty).Replace("'", "''"), //Escape single quotes
 item.SortOrder,
 item.LeadupSeconds,
-item.TimeOnDisplay.HasValue ? "'" + item.TimeOnDisplay.Value + "'" : "null",
-item.TimeOffDisplay.HasValue ? "'" + item.TimeOffDisplay.Value + "'" : "null",
+item.TimeOnDisplay.HasValue ? "'" + item.TimeOnDisplay.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture) + "'" : "null",
+item.TimeOffDisplay.HasValue ? "'" + item.TimeOffDisplay.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture) + "'" : "null",
 item.PreAssemblyValue != null ? "'" + item.PreAssemblyValue.Replace("'", "''") + "'" : "null", //Escape single quotes if there is a value else just pass in null
 item.DisplayItemType,
 item.SalesItemId.HasValue ? item.SalesItemId.Value.ToString(CultureInfo.InvariantCulture) : "null");
@@ -293,7 +294,7 @@ item.SalesItemId.HasValue ? item.SalesItemId.Value.ToString(CultureInfo.Invarian
         private static string CreateUpdateSql(DLPSDisplayItem item)
         {
             //using string.format, embed escaping in sql to avoid sql injection
-            return string.Format(
+            return string.Format(CultureInfo.InvariantCulture,
 @"UPDATE 
  dbo.tbDLPSDisplayItem
                 SET

@@ -84,7 +84,7 @@ namespace Brinofen.Inventory.Data
             DateTime endDate)
         {
             IEnumerable<CommissaryInventoryActivity> results;
-            var statelessSession = Session.SessionFactory.OpenStatelessSession();
+            using var statelessSession = Session.SessionFactory.OpenStatelessSession();
             using (var transaction = statelessSession.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
                 results = statelessSession.CreateSQLQuery("EXEC qryMMSReportData_InventoryActivityCommissary :entityId, :startDate, :endDate")
@@ -102,7 +102,7 @@ namespace Brinofen.Inventory.Data
         public IEnumerable<PLARShift> GetPLARShiftData(long entityId, DateTime startDate, DateTime endDate)
         {
             IEnumerable<PLARShift> results;
-            var statelessSession = Session.SessionFactory.OpenStatelessSession();
+            using var statelessSession = Session.SessionFactory.OpenStatelessSession();
             using (var transaction = statelessSession.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
                 results = statelessSession.CreateSQLQuery("EXEC qryMMSReportData_InventoryActivityCommissary :entityId, :startDate, :endDate")
@@ -120,7 +120,7 @@ namespace Brinofen.Inventory.Data
         public IEnumerable<PLARFourWall> GetPLARFourWallData(long entityId, DateTime startDate, DateTime endDate)
         {
             IEnumerable<PLARFourWall> results;
-            var statelessSession = Session.SessionFactory.OpenStatelessSession();
+            using var statelessSession = Session.SessionFactory.OpenStatelessSession();
             using (var transaction = statelessSession.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
                 results = statelessSession.CreateSQLQuery("EXEC qryMMSReportData_InventoryActivityCommissary :entityId, :startDate, :endDate")

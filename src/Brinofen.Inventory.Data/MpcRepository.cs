@@ -43,7 +43,7 @@ namespace Brinofen.Inventory.Data
                 {
                     conn = transaction.Connection;
                 }
-                IDbCommand cmd = DataHelper.CreateCommand(strSql, conn, CommandType.Text, transaction);
+                using IDbCommand cmd = DataHelper.CreateCommand(strSql, conn, CommandType.Text, transaction);
                 cmd.Parameters.Add(
                     DataHelper.CreateParameter(
                         "@MPCItemDetailID"
@@ -114,7 +114,7 @@ namespace Brinofen.Inventory.Data
                 {
                     conn = transaction.Connection;
                 }
-                IDbCommand cmd = DataHelper.CreateCommand(strSql, conn, CommandType.Text, transaction);
+                using IDbCommand cmd = DataHelper.CreateCommand(strSql, conn, CommandType.Text, transaction);
                 cmd.Parameters.Add(
                     DataHelper.CreateParameter(
                         "@MPCItemDetailID"

@@ -174,6 +174,8 @@ namespace Brinofen.Inventory.Data {
 		}
 		catch (Exception ex)
 		{
+		  if (transaction == null)
+		      DataHelper.CloseConnection(conn);
 		  if (DataHelper.HandleException(ex))
 		  {
 			throw;
@@ -262,6 +264,8 @@ namespace Brinofen.Inventory.Data {
 		}
 		catch (Exception ex)
 		{
+		  if (transaction == null)
+		      DataHelper.CloseConnection(conn);
 		  if (DataHelper.HandleException(ex))
 		  {
 			throw;
@@ -352,6 +356,8 @@ namespace Brinofen.Inventory.Data {
     }
     catch (Exception ex)
     {
+      if (transaction == null)
+          DataHelper.CloseConnection(conn);
       if (DataHelper.HandleException(ex))
       {
       throw;
@@ -438,6 +444,8 @@ namespace Brinofen.Inventory.Data {
     }
     catch (Exception ex)
     {
+      if (transaction == null)
+          DataHelper.CloseConnection(conn);
       if (DataHelper.HandleException(ex))
       {
       throw;
@@ -499,6 +507,8 @@ namespace Brinofen.Inventory.Data {
     }
     catch (Exception ex)
     {
+      if (transaction == null)
+          DataHelper.CloseConnection(conn);
       if (DataHelper.HandleException(ex))
       {
       throw;

@@ -57,6 +57,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(conn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -368,6 +370,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(conn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -408,6 +412,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(conn);
                 if (DataHelper.HandleException(e))
                     throw;
             }

@@ -54,6 +54,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(conn);
                 if (DataHelper.HandleException(e))
                     throw;
             }

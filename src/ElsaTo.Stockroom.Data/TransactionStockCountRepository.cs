@@ -364,6 +364,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -425,6 +427,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -486,6 +490,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -548,6 +554,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -612,6 +620,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -666,6 +676,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -844,6 +856,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -901,6 +915,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -950,6 +966,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -1257,6 +1275,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;
@@ -1555,6 +1575,8 @@ namespace Brinofen.Inventory.Data
 
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
         {
           throw;

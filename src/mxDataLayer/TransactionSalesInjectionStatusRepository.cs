@@ -89,6 +89,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				if (DataHelper.HandleException(exc))
 					throw;
 			}
@@ -729,6 +731,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				if (DataHelper.HandleException(exc))
 					throw;
 			}
@@ -774,6 +778,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				if (DataHelper.HandleException(exc))
 					throw;
 			}

@@ -92,5 +92,23 @@ namespace Brinofen.Inventory.Data.Tests
             var salad = saved.Single(i => i.ProductionItemId == 106);
             Assert.Equal((12.5, (short)2, Day.AddHours(12), 501L), (salad.Interval, salad.DisplayItemType, salad.TimeOnDisplay.Value, salad.SalesItemId.Value));
         }
+
+        [Fact] // G1.15
+        public void SaveList_writes_intervals_and_dates_whatever_the_culture()
+        {
+            var repository = new DLPSDisplayItemRepository(Session);
+            var items = repository.GetNoCache(1, Day);
+            items.Single(i => i.Id == 2).Interval = 10.75;
+            items.Single(i => i.Id == 2).IsDirty = true;
+            items.Add(new DLPSDisplayItem { EntityId = 1, BusinessDate = Day, ProductionItemId = 106, Alias = "Salad", Interval = 12.5,
+                BatchValueText = "B1", PanCountText = "P1", DisplayItemType = 2, TimeOnDisplay = new DateTime(2024, 3, 1, 12, 30, 0) });
+
+            InCulture("de-DE", () => repository.SaveList(items));
+
+            var saved = repository.GetNoCache(1, Day);
+            Assert.Equal(10.75, saved.Single(i => i.Id == 2).Interval);
+            var salad = saved.Single(i => i.ProductionItemId == 106);
+            Assert.Equal((12.5, new DateTime(2024, 3, 1, 12, 30, 0)), (salad.Interval, salad.TimeOnDisplay.Value));
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.IO;
 using Brinofen.Common.Data;
 using Brinofen.Inventory.Data;
@@ -64,6 +66,53 @@ namespace Brinofen.Inventory.Data.Tests
                 seed.Open();
                 DataHelper.CreateCommand(sql, seed, CommandType.Text, null).ExecuteNonQuery();
             }
+        }
+
+        /// <summary>Runs the call with the current culture set to the named one.</summary>
+        protected static void InCulture(string name, Action call)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try
+            {
+                call();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>Asserts that the call fails and that each connection DataHelper gave it is closed again.</summary>
+        protected static void AssertFailsAndClosesItsConnections(Action call)
+        {
+            var factory = new TrackingFactory();
+            DataHelper.ProviderFactory = factory;
+            try
+            {
+                Assert.ThrowsAny<Exception>(call);
+            }
+            finally
+            {
+                DataHelper.ProviderFactory = SqlServerFactory.Instance;
+            }
+            Assert.NotEmpty(factory.Connections);
+            Assert.All(factory.Connections, c => Assert.Equal(ConnectionState.Closed, c.State));
+        }
+
+        /// <summary>The stand-in's factory, keeping the connections it creates.</summary>
+        private class TrackingFactory : DbProviderFactory
+        {
+            public readonly List<DbConnection> Connections = new List<DbConnection>();
+
+            public override DbConnection CreateConnection()
+            {
+                DbConnection connection = SqlServerFactory.Instance.CreateConnection();
+                Connections.Add(connection);
+                return connection;
+            }
+
+            public override DbParameter CreateParameter() { return SqlServerFactory.Instance.CreateParameter(); }
         }
 
         /// <summary>Hands the sessions that open their own connection (stateless ones) a connection from DataHelper.</summary>

@@ -29,5 +29,13 @@ namespace Brinofen.Inventory.Data.Tests
         {
             Assert.Null(new DispatchRepository().GetItemDispatch(5, 2, Day, Day.AddDays(1)));
         }
+
+        [Fact] // G2.16
+        public void GetItemDispatch_closes_its_connection_when_the_query_fails()
+        {
+            Execute("DROP TABLE tbTransactionFulfillmentDispatchLog");
+
+            AssertFailsAndClosesItsConnections(() => new DispatchRepository().GetItemDispatch(5, 1, Day, Day.AddDays(1)));
+        }
     }
 }

@@ -60,5 +60,11 @@ namespace Brinofen.Inventory.Data.Tests
         {
             return counts.OrderBy(c => c.ItemId).Select(c => FormattableString.Invariant($"{c.ItemId}:{c.Count}:{c.UnitCost}")).ToArray();
         }
+
+        [Fact] // G7.16
+        public void CheckVarianceExceedTolerance_holds_under_a_comma_decimal_culture()
+        {
+            InCulture("de-DE", () => Assert.Empty(repository.CheckVarianceExceedTolerance(1, FebruaryMarch, 40, 0)));
+        }
     }
 }

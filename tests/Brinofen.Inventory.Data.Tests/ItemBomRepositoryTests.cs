@@ -27,5 +27,17 @@ namespace Brinofen.Inventory.Data.Tests
         {
             Assert.Equal(1, new ItemBomRepository(Session).GetById(1, null).Single().Id);
         }
+
+        [Fact] // G2.17
+        public void GetAll_and_GetById_leave_the_sessions_entities_attached()
+        {
+            var item = Session.Get<Brinofen.BusinessObjects.Item>(1L);
+            var repository = new ItemBomRepository(Session);
+
+            repository.GetAll(new[] { 7 });
+            repository.GetById(1, 8);
+
+            Assert.True(Session.Contains(item));
+        }
     }
 }

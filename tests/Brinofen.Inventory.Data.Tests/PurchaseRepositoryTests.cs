@@ -84,5 +84,13 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.All(invoices, i => Assert.Equal(new DateTime(2024, 3, 9), i.ExportDate));
             Assert.Null(repository.GetPurchasesForExportBRARITIA(12, Start, End, End));
         }
+
+        [Fact] // G3.6
+        public void GetItemPurchases_closes_its_connection_when_the_query_fails()
+        {
+            Execute("DROP TABLE tbTransactionReceiveLog");
+
+            AssertFailsAndClosesItsConnections(() => new PurchaseRepository().GetItemPurchases(10, 1, Start, End));
+        }
     }
 }

@@ -32,5 +32,22 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(new ReportingTransactionSupplyOrderRepository(Session)
                 .GetInvoiceTrackerLineItemsByEntityAndDateRange(10, new DateTimeRange(new DateTime(2024, 3, 1), new DateTime(2024, 3, 8))));
         }
+
+        [Fact] // G3.15
+        public void Invoices_of_two_suppliers_with_one_number_stay_apart()
+        {
+            Execute(@"INSERT INTO tbProductCostClassification (Description) VALUES ('Food'), ('Drink');
+                INSERT INTO tbItemProductCostClassificiation (ItemID, ProductCostClassificationID) VALUES (1, 1), (2, 2);
+                INSERT INTO tbTransactionSupplyOrder (EntityID, InvoiceNumber, VendorName, InvoiceDate, InvoiceTotal) VALUES
+                    (10, 'INV-1', 'Dairy', '2024-03-01', 20), (10, 'INV-1', 'Bakery', '2024-03-02', 7);
+                INSERT INTO tbTransactionSupplyOrderDetail (TransactionSupplyOrderDetailID, TransactionSupplyOrderID, ItemID, TotalCost) VALUES
+                    (1, 1, 1, 15), (2, 1, 2, 5), (3, 2, 1, 4), (4, 2, 2, 3)");
+
+            var lines = new ReportingTransactionSupplyOrderRepository(Session)
+                .GetInvoiceTrackerLineItemsByEntityAndDateRange(10, new DateTimeRange(new DateTime(2024, 3, 1), new DateTime(2024, 3, 8))).ToList();
+
+            Assert.Equal(new[] { "Bakery:7:4:3", "Dairy:20:15:5" },
+                lines.Select(l => l.Supplier + ":" + l.InvoiceTotalAmount + ":" + l.FoodCostOfSales + ":" + l.DrinkCostOfSales).OrderBy(s => s));
+        }
     }
 }

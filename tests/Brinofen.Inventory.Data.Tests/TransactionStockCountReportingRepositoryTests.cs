@@ -128,5 +128,15 @@ namespace Brinofen.Inventory.Data.Tests
                 rows.Add(string.Join(":", columns.Select(c => Convert.ToString(reader[c], System.Globalization.CultureInfo.InvariantCulture))));
             return rows;
         }
+
+        [Fact] // G7.1, G7.3, G7.4
+        public void Readers_close_their_connection_when_the_query_fails()
+        {
+            Execute("DROP TABLE tbItem");
+
+            AssertFailsAndClosesItsConnections(() => repository.GetTransactionStockCountDetailWithVariance(41));
+            AssertFailsAndClosesItsConnections(() => repository.GetStockOnHandForExport(1, new DateTime(2024, 2, 10), 41));
+            AssertFailsAndClosesItsConnections(() => repository.GetLastStockCountDateForAllItemsByEntityId(1));
+        }
     }
 }

@@ -61,6 +61,8 @@ namespace Brinofen.Inventory.Data.Export
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cnn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -100,6 +102,8 @@ namespace Brinofen.Inventory.Data.Export
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cnn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -139,6 +143,8 @@ namespace Brinofen.Inventory.Data.Export
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cnn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -203,6 +209,8 @@ namespace Brinofen.Inventory.Data.Export
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cnn);
                 if (DataHelper.HandleException(e))
                     throw;
             }
@@ -296,6 +304,8 @@ namespace Brinofen.Inventory.Data.Export
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cnn);
                 if (DataHelper.HandleException(e))
                     throw;
             }

@@ -547,6 +547,7 @@ namespace Brinofen.Inventory.Data
 				command.Parameters.Add(DataHelper.CreateParameter("@SearchEndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(searchEndDate)));
 				object result = command.ExecuteScalar();
 				returnValue = (result != null && result != DBNull.Value) ? (DateTime?)result : null;
+				command.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -663,6 +664,7 @@ namespace Brinofen.Inventory.Data
 				command.Parameters.Add(DataHelper.CreateParameter("@SearchEndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(searchEndDate)));
 				object result = command.ExecuteScalar();
 				returnValue = (result != null && result != DBNull.Value) ? (DateTime?)result : null;
+				command.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -779,6 +781,7 @@ namespace Brinofen.Inventory.Data
 				command.Parameters.Add(DataHelper.CreateParameter("@SearchEndDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(searchEndDate)));
 				object result = command.ExecuteScalar();
 				returnValue = (result != null && result != DBNull.Value) ? (DateTime?)result : null;
+				command.Dispose();
 			}
 			catch (Exception ex)
 			{

@@ -54,6 +54,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception ex)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				// rethrow
 				if (DataHelper.HandleException(ex))
 					throw;
@@ -397,6 +399,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception ex)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				// rethrow
 				if (DataHelper.HandleException(ex))
 					throw;

@@ -235,6 +235,8 @@ END
             }
             catch (Exception Exc)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(dbConnection);
                 if (DataHelper.HandleException(Exc))
                     throw;
             }
@@ -295,6 +297,8 @@ END
             }
             catch (Exception Exc)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(dbConnection);
                 if (DataHelper.HandleException(Exc))
                     throw;
             }
@@ -348,6 +352,8 @@ END
 			}
 			catch (Exception Exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(dbConnection);
 				if (DataHelper.HandleException(Exc))
 					throw;
 			}
@@ -407,6 +413,8 @@ END
 			}
 			catch (Exception Exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(dbConnection);
 				if (DataHelper.HandleException(Exc))
 					throw;
 			}
@@ -463,6 +471,8 @@ END
 			}
 			catch (Exception Exc)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(dbConnection);
 				if (DataHelper.HandleException(Exc))
 					throw;
 			}

@@ -133,6 +133,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -175,6 +177,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -248,6 +252,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -340,6 +346,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -421,6 +429,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -558,6 +568,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;
@@ -706,6 +718,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (System.Exception exception)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(sqlConnection);
 				if (DataHelper.HandleException(exception))
 				{
 					throw;

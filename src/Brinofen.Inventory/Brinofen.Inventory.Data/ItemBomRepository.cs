@@ -31,7 +31,6 @@ namespace Brinofen.Inventory.Data
             {
                 var transaction = statelessSession.BeginTransaction(IsolationLevel.ReadUncommitted);
 
-                Session.Clear();
                 _itemBoms = statelessSession.QueryOver<ItemBom>().Where(x => x.ZoneId == null || x.ZoneId.IsIn(zoneIds))
                     .Fetch(x => x.BomItem)
                     .Eager.List();
@@ -52,7 +51,6 @@ namespace Brinofen.Inventory.Data
             {
                 var transaction = statelessSession.BeginTransaction(IsolationLevel.ReadUncommitted);
 
-                Session.Clear();
                 _itemBoms = statelessSession.QueryOver<ItemBom>().Where(x => x.BomItem.ItemID == bomId)
                     .And(x=> x.ZoneId == null || x.ZoneId == zoneId)
                     .Fetch(x => x.BomItem)

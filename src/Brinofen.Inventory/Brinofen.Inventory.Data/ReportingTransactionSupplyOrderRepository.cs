@@ -54,15 +54,17 @@ namespace Brinofen.Inventory.Data
                 .Where(x => x.EntityId == entityId && x.InvoiceDate >= dateRange.Start
                 && x.InvoiceDate < dateRange.End && pccAlias.Description.IsIn(costClassifications))
                  .OrderBy(x => x.InvoiceNumber).Asc
+                 .ThenBy(x => x.VendorName).Asc
                 .ListAs(dtoAlias);
 
             var returnData = new List<InvoiceTrackerLineItem>();
             
             InvoiceTrackerLineItem row = null;
             var prevInv = string.Empty;
+            var prevSupplier = string.Empty;
             foreach (var dto in dtos)
             {
-                if (dto.InvoiceNo != prevInv)
+                if (dto.InvoiceNo != prevInv || dto.Supplier != prevSupplier)
                 {
                     if (row != null)
                     {
@@ -76,6 +78,7 @@ namespace Brinofen.Inventory.Data
                         InvoiceDate = dto.Date
                     };
                     prevInv = dto.InvoiceNo;
+                    prevSupplier = dto.Supplier;
                 }
                 switch (dto.Description.ToUpper())
                 {

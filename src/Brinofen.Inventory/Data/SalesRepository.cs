@@ -80,6 +80,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(ex)) throw;
             }
 
@@ -135,6 +137,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(ex)) throw;
             }
 
@@ -187,6 +191,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(ex)) throw;
             }
 

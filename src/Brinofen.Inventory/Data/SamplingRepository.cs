@@ -79,6 +79,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(ex)) throw;
             }
 
@@ -134,6 +136,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(ex)) throw;
             }
 

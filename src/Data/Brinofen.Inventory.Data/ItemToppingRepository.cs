@@ -50,6 +50,8 @@ WHERE BreakSetID = @BreakSetID
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(conn);
                 if (DataHelper.HandleException(ex))
                     throw;
             }

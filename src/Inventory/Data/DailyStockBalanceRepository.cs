@@ -203,6 +203,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -277,6 +279,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -355,6 +359,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -432,6 +438,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -609,6 +617,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -651,6 +661,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -755,6 +767,8 @@ Group By ItemID
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;
@@ -1072,6 +1086,8 @@ Group By ItemID
             }
             catch (Exception x)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(x))
                 {
                     throw;

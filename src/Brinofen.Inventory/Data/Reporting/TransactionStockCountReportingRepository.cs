@@ -176,6 +176,8 @@ namespace Brinofen.Inventory.Data.Reporting
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -289,6 +291,8 @@ namespace Brinofen.Inventory.Data.Reporting
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -373,6 +377,8 @@ namespace Brinofen.Inventory.Data.Reporting
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -445,6 +451,8 @@ namespace Brinofen.Inventory.Data.Reporting
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -502,6 +510,8 @@ LEFT JOIN tbItemSubGroup AS isg WITH (NOLOCK) ON isg.ItemSubGroupID = i.SubGroup
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -564,6 +574,8 @@ LEFT JOIN tbItemSubGroup AS isg WITH (NOLOCK) ON isg.ItemSubGroupID = i.SubGroup
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 
@@ -611,6 +623,8 @@ LEFT JOIN tbItemSubGroup AS isg WITH (NOLOCK) ON isg.ItemSubGroupID = i.SubGroup
       }
       catch (Exception exception)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(exception)) throw;
       }
 

@@ -296,6 +296,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception rex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(myConn);
                 if (DataHelper.HandleException(rex))
                 {
                     throw;
@@ -358,6 +360,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception rex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(myConn);
                 if (DataHelper.HandleException(rex))
                 {
                     throw;
@@ -413,6 +417,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception rex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(myConn);
                 if (DataHelper.HandleException(rex))
                 {
                     throw;
@@ -511,6 +517,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception rex)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(myConn);
 				if (DataHelper.HandleException(rex))
 				{
 					throw;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Brinofen.Common.Data;
 using NHibernate;
@@ -41,7 +42,7 @@ namespace Brinofen.Inventory.Data
                .SetInt64("entityId", entityId)
                .SetDateTime("startDate", range.Start)
                .SetDateTime("endDate", range.End)
-               .SetString("minVariance", varianceMargin.ToString())
+               .SetString("minVariance", varianceMargin.ToString(CultureInfo.InvariantCulture))
                .SetInt32("countType", countType)
                .SetResultTransformer(Transformers.AliasToBean<InvTransactionStockCountView>())
                .List<InvTransactionStockCountView>();

@@ -206,6 +206,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -281,6 +283,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -352,6 +356,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -425,6 +431,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -513,6 +521,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -597,6 +607,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -706,6 +718,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -775,6 +789,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -845,6 +861,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -928,6 +946,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -1016,6 +1036,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;
@@ -1073,6 +1095,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception ex)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(cn);
                 if (DataHelper.HandleException(ex))
                     throw;
                 return null;

@@ -98,6 +98,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception ex)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(dbConn);
 				if (DataHelper.HandleException(ex))
 					throw;
 			}
@@ -167,6 +169,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception ex)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(dbConn);
 				if (DataHelper.HandleException(ex))
 					throw;
 			}

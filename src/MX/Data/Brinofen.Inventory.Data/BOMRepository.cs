@@ -151,6 +151,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}
@@ -226,6 +228,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}
@@ -304,6 +308,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}
@@ -379,6 +385,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}
@@ -427,6 +435,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}

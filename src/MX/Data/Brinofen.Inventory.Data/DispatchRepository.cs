@@ -92,6 +92,8 @@ namespace Brinofen.Inventory.Data
             }
             catch (Exception e)
             {
+                if (transaction == null)
+                    DataHelper.CloseConnection(connection);
                 if (DataHelper.HandleException(e)) {
 				throw;
 			}

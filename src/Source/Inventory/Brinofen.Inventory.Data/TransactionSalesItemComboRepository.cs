@@ -52,6 +52,8 @@ namespace Brinofen.Inventory.Data
       }
       catch (Exception ex)
       {
+        if (transaction == null)
+            DataHelper.CloseConnection(conn);
         if (DataHelper.HandleException(ex))
           throw;
       }

@@ -103,6 +103,8 @@ namespace Brinofen.Inventory.Data {
 		}
 		catch (Exception ex)
 		{
+		  if (transaction == null)
+		      DataHelper.CloseConnection(conn);
 		  if (DataHelper.HandleException(ex))
 		  {
 			throw;
@@ -177,6 +179,8 @@ namespace Brinofen.Inventory.Data {
 		}
 		catch (Exception ex)
 		{
+		  if (transaction == null)
+		      DataHelper.CloseConnection(conn);
 		  if (DataHelper.HandleException(ex))
 		  {
 			throw;

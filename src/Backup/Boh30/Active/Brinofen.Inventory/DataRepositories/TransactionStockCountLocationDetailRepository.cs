@@ -235,6 +235,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception exp)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				if (DataHelper.HandleException(exp))
 					throw;
 			}
@@ -770,6 +772,8 @@ namespace Brinofen.Inventory.Data
 			}
 			catch (Exception exp)
 			{
+				if (transaction == null)
+					DataHelper.CloseConnection(conn);
 				if (DataHelper.HandleException(exp))
 					throw;
 			}
