@@ -201,7 +201,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -278,7 +278,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -351,7 +351,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -426,7 +426,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -516,7 +516,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -602,7 +602,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -713,7 +713,7 @@ namespace Brinofen.Inventory.Data
                                                                         "                     ItemCode, ItemDescription", cn, System.Data.CommandType.Text, transaction);
                 cmd.Parameters.Add(DataHelper.CreateParameter("@TransferID", System.Data.SqlDbType.BigInt, DataHelper.ParameterDbValue(transferID)));
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -784,7 +784,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@ItemBomUnitAmount", System.Data.SqlDbType.Float, DataHelper.ParameterDbValue(itemBomUnitAmount)));
                 cmd.Parameters.Add(DataHelper.CreateParameter("@ItemBomUnitCost", System.Data.SqlDbType.Float, DataHelper.ParameterDbValue(itemBomUnitCost)));
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -856,7 +856,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -941,7 +941,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -1031,7 +1031,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@EndDate", System.Data.SqlDbType.DateTime, DataHelper.ParameterDbValue(endDate)));
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
@@ -1090,7 +1090,7 @@ namespace Brinofen.Inventory.Data
                                                                             "", cn, System.Data.CommandType.Text, transaction);
 
 
-                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : 0;
+                CommandBehavior cb = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
                 return new MxDataReader(cmd.ExecuteReader(cb));
             }
             catch (Exception ex)
