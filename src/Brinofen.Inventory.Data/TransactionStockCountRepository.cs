@@ -1412,7 +1412,7 @@ namespace Brinofen.Inventory.Data
         cmd.Parameters.Add(DataHelper.CreateParameter("@ApplyAdjust_amt", SqlDbType.Money, 8, DataHelper.ParameterDbValue(applyAdjust_amt)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@CountTimeQty", SqlDbType.Float, 8, DataHelper.ParameterDbValue(countTimeQty)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@UnitCost", SqlDbType.Money, 8, DataHelper.ParameterDbValue(unitCost)));
-        cmd.Parameters.Add(DataHelper.CreateParameter("@Modified", SqlDbType.Bit, DataHelper.ParameterDbValue((object)modified)));
+        cmd.Parameters.Add(DataHelper.CreateParameter("@Modified", SqlDbType.Bit, DataHelper.ParameterDbValue(modified)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@OriginalApplyDate", SqlDbType.DateTime, 8, DataHelper.ParameterDbValue(originalApplyDate)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@StockOnHand4", SqlDbType.Float, 8, DataHelper.ParameterDbValue(stockOnHand4)));
         cmd.Parameters.Add(DataHelper.CreateParameter("@StockUnit4", SqlDbType.VarChar, 50, DataHelper.ParameterDbValue(stockUnit4)));
