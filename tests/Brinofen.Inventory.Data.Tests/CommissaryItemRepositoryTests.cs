@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class CommissaryItemRepositoryTests : DatabaseTest
     {
-        [Fact] // G0.11
+        [Fact]
         public void Commissary_items_are_the_components_of_pull_items_with_on_hand_location_and_units()
         {
             Execute(@"INSERT INTO tbItemGroup (ItemGroupID, ItemGroup) VALUES (1, 'Dry');

@@ -27,7 +27,7 @@ namespace Brinofen.Inventory.Data.Tests
             return items.Select(i => i.Id.Value).OrderBy(id => id);
         }
 
-        [Fact] // G1.11
+        [Fact]
         public void Get_narrows_the_entitys_items_of_the_day_by_type_and_interval()
         {
             var repository = new DLPSDisplayItemRepository(Session);
@@ -39,7 +39,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 2L, 3L }, Ids(repository.GetByEntityAndDateAndInterval(1, Day.AddHours(6), 10.25)));
         }
 
-        [Fact] // G1.12
+        [Fact]
         public void GetNoCache_reads_the_items_from_the_database()
         {
             var items = new DLPSDisplayItemRepository(Session).GetNoCache(1, Day);
@@ -50,7 +50,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(Day.AddHours(10), fries.TimeOnDisplay);
         }
 
-        [Fact] // G1.13
+        [Fact]
         public void GetForExport_returns_the_saved_items_of_the_entity_day_and_type()
         {
             var repository = new DLPSDisplayItemRepository(Session);
@@ -60,7 +60,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 1L, 2L, 3L, 7L }, repository.GetForExport(1, Day, 1).Select(r => r.Id).OrderBy(id => id));
         }
 
-        [Fact] // G1.14
+        [Fact]
         public void DeletePrevious_and_DeleteList_delete_the_items()
         {
             var repository = new DLPSDisplayItemRepository(Session);
@@ -74,7 +74,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Single(repository.Get(2, Day));
         }
 
-        [Fact] // G1.15
+        [Fact]
         public void SaveList_inserts_new_items_and_updates_dirty_ones()
         {
             var repository = new DLPSDisplayItemRepository(Session);
@@ -93,7 +93,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((12.5, (short)2, Day.AddHours(12), 501L), (salad.Interval, salad.DisplayItemType, salad.TimeOnDisplay.Value, salad.SalesItemId.Value));
         }
 
-        [Fact] // G1.15
+        [Fact]
         public void SaveList_writes_intervals_and_dates_whatever_the_culture()
         {
             var repository = new DLPSDisplayItemRepository(Session);

@@ -20,7 +20,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 10, '2024-01-25', 'TRX_SPOILAGE_TYPE', -2, -6), (1, 10, '2024-02-02', 'TRX_SPOILAGE_TYPE', -5, -15)");
         }
 
-        [Fact] // G1.20
+        [Fact]
         public void GetEntityItemClass_returns_the_entity_record_of_the_item_class()
         {
             var record = new EntityItemClassRepository(Session).GetEntityItemClass(8, 1);
@@ -30,7 +30,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(new EntityItemClassRepository(Session).GetEntityItemClass(8, 2));
         }
 
-        [Fact] // G1.21
+        [Fact]
         public void GetWACOfEntityItemsForItemClass_divides_stock_value_by_stock_count_of_the_in_use_items()
         {
             Assert.Equal(2.5m, new EntityItemClassRepository(Session).GetWACOfEntityItemsForItemClass(1, 7, Date));

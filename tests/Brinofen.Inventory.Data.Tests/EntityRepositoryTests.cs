@@ -12,7 +12,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 'Company', 1, NULL), (2, 'Region', 2, 1), (3, 'Store A', 4, 1), (4, 'Store B', 4, 2), (5, 'Store C', 4, 2), (6, 'Other', 4, NULL)");
         }
 
-        [Fact] // G1.22
+        [Fact]
         public void GetEntityById_returns_the_entity_with_its_owner()
         {
             var entity = new EntityRepository(Session).GetEntityById(4);
@@ -22,7 +22,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(new EntityRepository(Session).GetEntityById(99));
         }
 
-        [Fact] // G1.23
+        [Fact]
         public void GetEntityIdListByType_returns_the_ids_of_the_type()
         {
             var ids = new EntityRepository(Session).GetEntityIdListByType(EntityType.StoreEntity);
@@ -30,7 +30,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 3L, 4L, 5L, 6L }, ids.OrderBy(id => id));
         }
 
-        [Fact] // G1.24
+        [Fact]
         public void GetStoreLevelEntityListByEntityId_walks_the_owners_down_to_the_stores()
         {
             var stores = new EntityRepository(Session).GetStoreLevelEntityListByEntityId(1);

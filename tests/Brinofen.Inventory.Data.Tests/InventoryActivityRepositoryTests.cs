@@ -25,7 +25,7 @@ namespace Brinofen.Inventory.Data.Tests
             repository = new InventoryActivityRepository(Session);
         }
 
-        [Fact] // G0.6
+        [Fact]
         public void Weekly_activity_sums_the_movements_of_each_item_and_takes_the_last_closing_stock()
         {
             var rows = repository.GetInventoryActivityDataBRARITIA(1, Start, End).OrderBy(r => r.ItemID).ToList();
@@ -44,7 +44,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetInventoryActivityDataBRARITIA(3, Start, End));
         }
 
-        [Fact] // G0.7
+        [Fact]
         public void DA_activity_keeps_the_items_of_the_listed_groups()
         {
             var row = repository.GetInventoryActivityDataForDa(1, Start, End, "1,3").Single();
@@ -52,7 +52,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(("FL01", "Dry", 15.0, 7.0, 7.0), (row.ItemCode, row.ItemGroup, row.PurchaseQty, row.SalesQty, row.ClosingStockQty));
         }
 
-        [Fact] // G0.8
+        [Fact]
         public void Stock_count_worksheet_lists_the_counts_applied_in_the_period()
         {
             Execute(@"INSERT INTO tbTransactionStockCount (EntityID, ItemID, ApplyDate, StockCount, StockUnit1, StockOnHand1, Inventory_qty, Adjust_qty, UnitCost) VALUES
@@ -64,7 +64,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (row.ItemID, row.ItemCode, row.ApplyDate.Value, row.StockCount.Value, row.StockUnit1, row.Inventory_qty.Value, row.Adjust_qty.Value, row.UnitCost.Value));
         }
 
-        [Fact] // G0.9
+        [Fact]
         public void Commissary_activity_sums_production_dispatch_and_waste_per_item()
         {
             var rows = repository.GetInventoryActivityForCommissary(1, Start, End).ToList();
@@ -73,7 +73,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((6.0, 3.0, 7.5m, 1.0, 7.0), (rows[0].BOMMakeQty, rows[0].DispatchQty, rows[0].DispatchValue, rows[0].WasteQty, rows[0].ClosingStockQty));
         }
 
-        [Fact] // G0.10
+        [Fact]
         public void PLAR_shift_and_four_wall_data_come_from_the_commissary_activity()
         {
             Assert.Equal(new[] { (10L, 3.0), (30L, 0.0) }, repository.GetPLARShiftData(1, Start, End).Select(r => (r.ItemID, r.DispatchQty)));

@@ -11,7 +11,7 @@ namespace Brinofen.Inventory.Data.Tests
                 VALUES (1, 10, 1), (2, 10, 2), (3, 11, 2), (4, 12, 3), (5, 11, 2)");
         }
 
-        [Fact] // G0.13
+        [Fact]
         public void GetBySalesItemId_returns_the_recipe_lines_of_the_sales_item()
         {
             var recipes = new SalesItemRecipeRepository(Session).GetBySalesItemId(10);
@@ -20,7 +20,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.All(recipes, r => Assert.Equal(10L, r.SalesItemId));
         }
 
-        [Fact] // G0.14
+        [Fact]
         public void ListSalesItemIdsByItemIngredient_returns_each_sales_item_using_the_item_once()
         {
             var repository = new SalesItemRecipeRepository(Session);

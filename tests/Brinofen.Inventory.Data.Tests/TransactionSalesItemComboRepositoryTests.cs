@@ -12,7 +12,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (101, 100, 4.50, 1.20, 6.00, 3.00), (102, 100, 9.99, 9.99, 9.99, 9.99)");
         }
 
-        [Fact] // G0.12
+        [Fact]
         public void ListByTransactionSummaryId_returns_the_combo_split_of_the_transaction_lines()
         {
             var combo = new TransactionSalesItemComboRepository().ListByTransactionSummaryId(5).Single();

@@ -30,7 +30,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G1.1
+        [Fact]
         public void GetApplyDateList_returns_the_distinct_apply_dates_in_the_range()
         {
             var dates = new TransactionStockCountRepository().GetApplyDateList(1, new DateTime(2024, 1, 1), Jan19);
@@ -38,7 +38,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new DateTime?[] { Jan5, Jan12 }, dates.Select(d => d.ApplyDate));
         }
 
-        [Fact] // G1.2
+        [Fact]
         public void CheckCountExists_tells_whether_a_count_is_in_the_range()
         {
             var repository = new TransactionStockCountRepository();
@@ -47,7 +47,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.False(repository.CheckCountExists(1, Jan5.AddDays(1), Jan12));
         }
 
-        [Fact] // G1.3
+        [Fact]
         public void GetForApplyDate_and_GetFromDate_return_the_count_rows()
         {
             var repository = new TransactionStockCountRepository();
@@ -60,7 +60,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new long?[] { 3, 4 }, fromDate.Select(c => c.TransactionStockCountID).OrderBy(id => id));
         }
 
-        [Fact] // G1.4
+        [Fact]
         public void The_next_the_exact_and_the_most_recent_count_of_an_item()
         {
             var repository = new TransactionStockCountRepository();
@@ -80,7 +80,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetByTransactionStockCountLocationIDItemID(100, 30, null));
         }
 
-        [Fact] // G1.5
+        [Fact]
         public void GetByTransactionStockCountLocationIDItemID_returns_the_item_row_of_the_count_sheet()
         {
             var count = new TransactionStockCountRepository().GetByTransactionStockCountLocationIDItemID(101, 10, null);
@@ -88,7 +88,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((3L, 12.0, 30m, 2.5m, true), (count.TransactionStockCountID.Value, count.StockCount.Value, count.Inventory_amt.Value, count.UnitCost.Value, count.Modified.Value));
         }
 
-        [Fact] // G1.6
+        [Fact]
         public void UpdateStockCountVariances_and_AdjustStockCountVariances_overwrite_the_variances()
         {
             var repository = new TransactionStockCountRepository();
@@ -102,7 +102,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((-1m, -0.5, 2.5m, 1.0), (three.Adjust_amt.Value, three.Adjust_qty.Value, three.ApplyAdjust_amt.Value, three.ApplyAdjust_qty.Value));
         }
 
-        [Fact] // G1.7
+        [Fact]
         public void TransactionStockCountUpdate_revalues_the_recount_at_the_old_unit_cost_and_adds_the_variance()
         {
             var updated = new TransactionStockCountRepository().TransactionStockCountUpdate(1, 10, 101, Jan12.AddDays(1), 15, 1, 2, 3, 4, 5, 3, 14, true, false, null);
@@ -124,7 +124,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((-3m, -1.0, 0m, 0.0), (count.Adjust_amt.Value, count.Adjust_qty.Value, count.ApplyAdjust_amt.Value, count.ApplyAdjust_qty.Value));
         }
 
-        [Fact] // G1.8
+        [Fact]
         public void InventoryTestCountByBusinessDay_sums_the_variances_and_InventoryTestCountByApplyDate_reads_the_count()
         {
             var repository = new TransactionStockCountRepository();
@@ -137,7 +137,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.InventoryTestCountByBusinessDay(1, 10, Jan19));
         }
 
-        [Fact] // G1.9
+        [Fact]
         public void GetStockCountHistoryDataByApplyDate_reports_the_last_applied_count_sheet_up_to_the_end_date()
         {
             Execute(@"INSERT INTO tbEntity (EntityID, Entity) VALUES (1, 'Store 1');
@@ -156,7 +156,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((Jan12, 3.0, 12.0, 30m, 2.5m, true), (row.ApplyDate.Value, row.StockOnHand1.Value, row.ClosingStock.Value, row.Closing_Value.Value, row.InvUnitCost.Value, row.Modified.Value));
         }
 
-        [Fact] // G1.10
+        [Fact]
         public void UpdateTransactionStockCount_overwrites_the_row_that_SelectTransactionStockCount_Reader_reads()
         {
             Assert.Equal(1, TransactionStockCountRepository.UpdateTransactionStockCount(5, 2, "2024", Jan5, Jan19, 1, 10, 40, 1.5m, 0.5, 80m, 40,

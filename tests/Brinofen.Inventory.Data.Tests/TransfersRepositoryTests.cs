@@ -32,7 +32,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (6, 10, 100, 200.00, 'kg', 'V10', NULL)");
         }
 
-        [Fact] // G0.1
+        [Fact]
         public void Item_totals_count_received_in_by_ReceiveDate_and_sent_out_by_TransferDate_in_a_half_open_period()
         {
             var itemIn = (TransfersIn)repository.GetItemTransfersIn(1, 10, Start, End);
@@ -56,7 +56,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Single(repository.GetAllItemTransfersIn(3, Start, End.AddDays(1)));
         }
 
-        [Fact] // G0.2
+        [Fact]
         public void Report_lines_list_received_out_and_in_and_cancelled_and_declined_transfers_of_the_entity()
         {
             var sent = repository.GetAllTransfersOut(1, Start, End).Single();
@@ -73,7 +73,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (declined.ToStore, declined.ItemCode, declined.TransferQty.Value, declined.ReturnStoreDateTime.Value));
         }
 
-        [Fact] // G0.3
+        [Fact]
         public void Transferred_items_sum_quantities_in_and_out_per_group_and_item()
         {
             var lines = repository.GetAllTransferredItemsForStore(1, Start, End);
@@ -82,7 +82,7 @@ namespace Brinofen.Inventory.Data.Tests
                 lines.Select(l => (l.Category, l.ItemCode, l.ItemName, l.TransferInQuantity.Value, l.TransferOutQuantity.Value)));
         }
 
-        [Fact] // G0.4
+        [Fact]
         public void Export_rows_give_the_transfer_lines_and_a_BOM_component_line()
         {
             Execute(@"INSERT INTO tbProductCostClassification (ProductCostClassificationID, Name) VALUES (1, 'Food');
@@ -100,7 +100,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetTransferExportByTransferId(null));
         }
 
-        [Fact] // G0.5
+        [Fact]
         public void Transfer_export_exists_only_when_its_XSLT_is_configured_and_active()
         {
             const string method = "Brinofen.Inventory.Services.ExportService,Brinofen.Inventory.Services:GetInventoryTransferExportData";

@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class VoidRepositoryTests : DatabaseTest
     {
-        [Fact] // G0.15
+        [Fact]
         public void GetVoidOrders_returns_the_entitys_adjusted_transactions_of_the_period()
         {
             Execute(@"INSERT INTO tbTransactionSummary (TransactionSummaryID, EntityID, BusinessDay, TransactionDate, POSTransactionID, RegisterNumber, AdjustmentReasonID, Sales_Incl_GST_INCL) VALUES

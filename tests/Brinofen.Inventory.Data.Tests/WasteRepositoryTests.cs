@@ -17,7 +17,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 20, '2024-01-02', 'TRX_SPOILAGE_TYPE', 1, 0.5), (2, 10, '2024-01-02', 'TRX_SPOILAGE_TYPE', 7, 70)");
         }
 
-        [Fact] // G1.19
+        [Fact]
         public void GetItemWaste_and_GetAllItemWaste_total_the_spoilage_of_the_period()
         {
             var repository = new WasteRepository();
