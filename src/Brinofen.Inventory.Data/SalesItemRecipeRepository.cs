@@ -37,14 +37,14 @@ namespace Brinofen.Inventory.Data
             {
                 Session.Clear();
 
-                var ingredients = Session.CreateSQLQuery( "EXEC [dbo].[qryRENVATECSalesItemRecipe_ListSalesItemIdsByItemIngredient] @ItemId = :ItemId" )
+                var salesItemIds = Session.CreateSQLQuery( "EXEC [dbo].[qryRENVATECSalesItemRecipe_ListSalesItemIdsByItemIngredient] @ItemId = :ItemId" )
                     .AddScalar( "SalesItemId", NHibernateUtil.Int64)
                     .SetParameter( "ItemId", itemId )
                     .List<Int64>();
                 
                 transaction.Commit();
                 
-                return ingredients;
+                return salesItemIds;
             }
         }
 	}
