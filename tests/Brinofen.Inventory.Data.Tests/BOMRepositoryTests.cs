@@ -18,7 +18,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 200, 1.5, 0.75), (1, 201, 0.5, 1.25), (2, 200, 1, 0.50), (4, 200, 9, 9.00), (5, 200, 3, 3.00)");
         }
 
-        [Fact] // G4.12
+        [Fact]
         public void BOM_use_sums_the_ingredients_consumed_in_the_period()
         {
             var repository = new BOMRepository();
@@ -47,7 +47,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetAllItemBOMMake(3, Start, End));
         }
 
-        [Fact] // G4.13
+        [Fact]
         public void BOM_make_sums_the_items_made_in_the_period()
         {
             var repository = new BOMRepository();
@@ -62,7 +62,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new decimal?[] { 9m, 8m }, all.Select(m => m.Value));
         }
 
-        [Fact] // G4.14
+        [Fact]
         public void GetDistinctServiceTypesForBoms_returns_each_service_type_once()
         {
             Execute("INSERT INTO tbItemBOM (BOMID, ItemID, ServiceTypeId) VALUES (1, 10, 2), (1, 11, 2), (2, 10, 5), (3, 12, NULL)");

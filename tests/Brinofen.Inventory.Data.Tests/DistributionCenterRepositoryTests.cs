@@ -10,7 +10,7 @@ namespace Brinofen.Inventory.Data.Tests
             Execute("INSERT INTO tbDistributionCenter (DistributionCenterID, DistributionCenterName) VALUES (1, 'North'), (2, 'East')");
         }
 
-        [Fact] // G4.21
+        [Fact]
         public void GetDistributionCenterByName_returns_the_centre_or_creates_it()
         {
             var repository = new DistributionCenterRepository(Session);
@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(3, repository.GetAllDistributionCenters().Count);
         }
 
-        [Fact] // G4.22
+        [Fact]
         public void Centres_by_id_or_all_by_name()
         {
             var repository = new DistributionCenterRepository(Session);

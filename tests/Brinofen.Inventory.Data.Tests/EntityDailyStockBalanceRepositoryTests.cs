@@ -20,14 +20,14 @@ namespace Brinofen.Inventory.Data.Tests
                     (3, '2024-03-01 00:00:00', '2024-02-28 00:00:00', '2024-03-05 00:00:00')");
         }
 
-        [Fact] // G7.6
+        [Fact]
         public void SelectAllStores_and_SelectAllOpenStores_leave_out_only_closed_entities_when_asked()
         {
             Assert.Equal(new long?[] { 1, 2, 3 }, repository.SelectAllStores().Select(s => s.EntityID).OrderBy(id => id));
             Assert.Equal(new long?[] { 1, 3 }, repository.SelectAllOpenStores().Select(s => s.EntityID).OrderBy(id => id));
         }
 
-        [Fact] // G7.7
+        [Fact]
         public void Select_reads_in_the_callers_transaction_and_SelectWithNoLock_gives_null_for_a_missing_entity()
         {
             using (IDbConnection connection = DataHelper.CreateDbConnection())
@@ -46,7 +46,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.SelectWithNoLock(9));
         }
 
-        [Fact] // G7.8
+        [Fact]
         public void Insert_then_Update_write_the_whole_state()
         {
             var state = new EntityDailyStockBalance { EntityID = 4, LastBusinessDay = March1, LastSentBusinessDay = March1, BlockedUntilBusinessDay = March1 };
@@ -63,7 +63,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.False(repository.Update(new EntityDailyStockBalance { EntityID = 9 }, null));
         }
 
-        [Fact] // G7.9
+        [Fact]
         public void UpdateLastBusinessDay_waits_for_the_block_that_UpdateLastSentBusinessDay_clears()
         {
             var day = new DateTime(2024, 3, 2);
@@ -80,7 +80,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(day, repository.SelectWithNoLock(1).LastBusinessDay);
         }
 
-        [Fact] // G7.10 (a)
+        [Fact]
         public void GetTotalsByEntityForRange_sums_the_movements_of_the_items_whose_balance_is_current()
         {
             Execute(@"INSERT INTO tbEntityItemDailyStockBalance (EntityID, ItemID, LastBusinessDay) VALUES (1, 100, '2024-03-01 00:00:00'), (1, 101, '2024-02-20 00:00:00');
@@ -96,7 +96,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0.25d, total.WasteQty);
         }
 
-        [Fact] // G7.10 (b), (c): CROSS APPLY of a table-valued function needs a real SQL Server
+        [Fact] // CROSS APPLY of a table-valued function needs a real SQL Server
         public void Totals_with_count_pass_the_servers_error_on_to_the_caller()
         {
             Assert.ThrowsAny<Exception>(() => repository.GetTotalsByEntityWithCount(1, March1, March1.AddDays(2)));

@@ -13,7 +13,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (10, 1, '2024-01-01', 1.10), (10, 1, '2024-02-01', 1.25), (10, 1, '2024-04-01', 1.40), (11, 1, '2024-02-15', 9), (10, 2, '2024-03-01', 0.75)");
         }
 
-        [Fact] // G3.16
+        [Fact]
         public void GetCostByDate_returns_the_cost_in_force_at_the_date_or_zero()
         {
             var repository = new EntityItemCostRepository(Session);
@@ -24,7 +24,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0m, repository.GetCostByDate(10, 3, new DateTime(2024, 3, 1)));
         }
 
-        [Fact] // G3.16
+        [Fact]
         public void GetCurrentCostsByDateForEntity_returns_every_item_with_its_cost_at_the_date()
         {
             var costDate = new DateTime(2024, 2, 20);

@@ -22,7 +22,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 12, '2024-03-05 00:00:00', '2024-03-05 00:00:00'), (2, 10, '2024-03-05 00:00:00', '2024-03-05 00:00:00')");
         }
 
-        [Fact] // G4.17, through the statics of G2.8
+        [Fact]
         public void Insert_select_and_update_the_row_of_an_item()
         {
             var balance = new EntityItemDailyStockBalance { EntityID = 1, ItemID = 13, LastBusinessDay = Mar5, LastSentCorrectionBusinessDay = Mar7 };
@@ -36,7 +36,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.False(repository.Update(new EntityItemDailyStockBalance { EntityID = 1, ItemID = 14, LastBusinessDay = Mar5, LastSentCorrectionBusinessDay = Mar5 }));
         }
 
-        [Fact] // G4.18, through G2.11
+        [Fact]
         public void ListForDailyCorrection_returns_in_use_items_behind_the_entity()
         {
             var item = repository.ListForDailyCorrection(1).Single();
@@ -48,7 +48,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.ListForDailyCorrection(3));
         }
 
-        [Fact] // G4.19, through G2.9
+        [Fact]
         public void UpdateLastBusinessDay_advances_the_marker_unless_the_entity_is_blocked()
         {
             Assert.True(repository.UpdateLastBusinessDay(1, 10, Mar7));
@@ -60,7 +60,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(Mar7, repository.Select(2, 10).LastSentCorrectionBusinessDay);
         }
 
-        [Fact] // G4.20, through G2.10
+        [Fact]
         public void Reset_rolls_later_markers_back_inside_the_callers_transaction()
         {
             using (IDbConnection connection = DataHelper.CreateDbConnection())

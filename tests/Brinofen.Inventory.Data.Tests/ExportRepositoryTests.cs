@@ -17,7 +17,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (10, 1, 1.25, 1, 4, 'crate', 0), (10, 2, 0.3, 0, 20, 'bag', 1), (11, 3, 0.05, 1, 1, 'box', 0)");
         }
 
-        [Fact] // G3.8
+        [Fact]
         public void GetInternalSalesExportData_returns_the_transfer_lines_sent_in_the_period()
         {
             Execute(@"INSERT INTO tbTransactionTransfer (TransferFromEntityID, TransferToEntityID, TransferDate) VALUES
@@ -32,7 +32,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(10d, rows[1].Quantity);
         }
 
-        [Fact] // G3.9
+        [Fact]
         public void GetVendorEntityItemExportData_returns_the_vendor_items_with_the_SUN_A_account()
         {
             Execute(@"INSERT INTO tbEntityOwnership (EntityOwnershipID, Ownership) VALUES (1, 'Franchise');
@@ -52,7 +52,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(rows[1].VendorAccountCode);
         }
 
-        [Fact] // G3.10
+        [Fact]
         public void GetInventoryEntityItemExportData_returns_the_items_of_the_entity_with_their_attributes()
         {
             var rows = new ExportRepository().GetInventoryEntityItemExportData(10);
@@ -63,7 +63,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0, rows[0].InUse);
         }
 
-        [Fact] // G3.11
+        [Fact]
         public void GetProductSalesDataReader_returns_the_sales_item_totals_of_the_period()
         {
             Execute(@"INSERT INTO tbSalesItem (SalesItemID, ItemCode, Description) VALUES (100, 'LATTE', 'Latte'), (101, 'MUFFIN', 'Muffin');
@@ -80,7 +80,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G3.12
+        [Fact]
         public void GetSafetyStockExportData_fills_table0_with_the_vendor_items_safety_stock()
         {
             Execute("INSERT INTO tbVendorEntityItem (EntityID, ItemID, VendorID, VendorCode) VALUES (10, 1, 7, 'D-MILK'), (10, 2, 8, 'P-BUN'), (11, 3, 7, 'D-CUP')");
@@ -93,7 +93,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("crate", row["SafetyStockUnit"]);
         }
 
-        [Fact] // G3.13
+        [Fact]
         public void GetFoodDonationExportData_totals_the_donations_of_the_day_per_item()
         {
             Execute(@"INSERT INTO tbTransactionStockAdjust (EntityID, ItemID, ApplyDate, StockAdjustType, StockAdjust_Qty, StockAdjust_Amt) VALUES

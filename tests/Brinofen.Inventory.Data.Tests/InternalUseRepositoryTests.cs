@@ -9,7 +9,7 @@ namespace Brinofen.Inventory.Data.Tests
     {
         private static readonly DateTime Start = new DateTime(2024, 3, 1), End = new DateTime(2024, 3, 8);
 
-        [Fact] // G3.14
+        [Fact]
         public void Internal_use_totals_the_internal_use_adjustments_of_the_period()
         {
             Execute(@"INSERT INTO tbTransactionStockAdjust (EntityID, ItemID, ApplyDate, StockAdjustType, StockAdjust_Qty, StockAdjust_Amt) VALUES

@@ -24,7 +24,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (44, 2, 100, '2024-02-29 00:00:00', 3, 3, 9, 10)");
         }
 
-        [Fact] // G7.16
+        [Fact]
         public void CheckVarianceExceedTolerance_lists_the_locations_past_the_tolerance_of_any_or_one_count_type()
         {
             Assert.Equal(new[] { 40L, 41L }, repository.CheckVarianceExceedTolerance(1, FebruaryMarch, 10, 0).Select(v => v.StockCountLocationID).OrderBy(id => id));
@@ -34,7 +34,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.CheckVarianceExceedTolerance(1, FebruaryMarch, 40, 0));
         }
 
-        [Fact] // G7.17
+        [Fact]
         public void Stock_count_rows_of_the_range_ends_or_of_a_location_in_the_last_90_days()
         {
             var ends = repository.GetStockCountByEntityAndRange(1, new DateTimeRange(new DateTime(2024, 2, 29), new DateTime(2024, 3, 1)));
@@ -47,7 +47,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetByStockCountLocationId(42, 1, new DateTime(2024, 6, 1)));
         }
 
-        [Fact] // G7.18
+        [Fact]
         public void Count_and_cost_come_from_the_latest_count_in_range_of_any_or_one_type_or_the_last_monthly_count()
         {
             Assert.Equal(new[] { "100:8:2.5", "101:9.5:1.2" }, Rows(repository.GetCountAndCostByEntityAndRange(1, FebruaryMarch)));
@@ -61,7 +61,7 @@ namespace Brinofen.Inventory.Data.Tests
             return counts.OrderBy(c => c.ItemId).Select(c => FormattableString.Invariant($"{c.ItemId}:{c.Count}:{c.UnitCost}")).ToArray();
         }
 
-        [Fact] // G7.16
+        [Fact]
         public void CheckVarianceExceedTolerance_holds_under_a_comma_decimal_culture()
         {
             InCulture("de-DE", () => Assert.Empty(repository.CheckVarianceExceedTolerance(1, FebruaryMarch, 40, 0)));

@@ -27,7 +27,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G4.1
+        [Fact]
         public void UpdateReceiveLogApplyDate_moves_the_window_and_keeps_the_first_original_date()
         {
             Execute(@"INSERT INTO tbTransactionReceiveLog (TransactionReceiveLogID, EntityID, ApplyDate, OriginalApplyDate, BusinessDay) VALUES
@@ -46,7 +46,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(DBNull.Value, Scalar("SELECT OriginalApplyDate FROM tbTransactionReceiveLog WHERE TransactionReceiveLogID = 4"));
         }
 
-        [Fact] // G4.1
+        [Fact]
         public void The_other_apply_date_updates_move_their_own_date_column_in_the_window()
         {
             Execute(@"INSERT INTO tbTransactionSupplyOrder (EntityID, iApply_dt) VALUES (1, '2024-03-01 10:00:00'), (1, '2024-03-03 10:00:00');
@@ -67,7 +67,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(NewDate, Scalar("SELECT DispatchDate FROM tbTransactionFulfillmentDispatchLog WHERE OriginalDispatchDate IS NOT NULL"));
         }
 
-        [Fact] // G4.1
+        [Fact]
         public void UpdateTransactionTransferApplyDate_moves_sent_dates_as_sender_and_receive_dates_of_received_transfers_as_receiver()
         {
             Execute(@"INSERT INTO tbTransactionTransfer (TransactionTransferID, TransferFromEntityID, TransferToEntityID, TransferStatus, TransferDate, ReceiveDate) VALUES
@@ -85,7 +85,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new DateTime(2024, 3, 1, 10, 0, 0), Scalar("SELECT TransferDate FROM tbTransactionTransfer WHERE TransactionTransferID = 4"));
         }
 
-        [Fact] // G4.2
+        [Fact]
         public void UpdateTransactionStockCountApplyDate_redates_the_header_and_its_count_lines()
         {
             Execute(@"INSERT INTO tbTransactionStockCountLocation (TransactionStockCountLocationID, EntityID, ApplyDate) VALUES (7, 1, '2024-03-01 22:00:00'), (8, 1, '2024-03-01 22:00:00');
@@ -111,7 +111,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 1, '2024-03-03 07:00:00', '2024-03-01 00:00:00'), (2, 1, '2024-03-01 07:00:00', '2024-03-01 00:00:00')");
         }
 
-        [Fact] // G4.3
+        [Fact]
         public void Check_business_day_returns_the_earliest_stale_business_day_or_null()
         {
             SeedBusinessDays();
@@ -124,7 +124,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.CheckReceiveLogBusinessDay(1, Mar3, Mar3, end));
         }
 
-        [Fact] // G4.4
+        [Fact]
         public void Update_business_day_moves_stale_rows_to_the_day_containing_their_apply_date()
         {
             SeedBusinessDays();

@@ -10,7 +10,7 @@ namespace Brinofen.Inventory.Data.Tests
             Execute("INSERT INTO tbItem (ItemID, IncludeInForecast) VALUES (1, 1), (2, 0), (3, 1)");
         }
 
-        [Fact] // G7.25
+        [Fact]
         public void GetItemByItemID_returns_the_item_or_null()
         {
             var repository = new ItemRepository(Session);
@@ -20,7 +20,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetItemByItemID(4));
         }
 
-        [Fact] // G7.26
+        [Fact]
         public void GetItemsToForecast_returns_the_flagged_items()
         {
             Assert.Equal(new[] { 1L, 3L }, new ItemRepository(Session).GetItemsToForecast().Select(i => i.ItemID).OrderBy(id => id));

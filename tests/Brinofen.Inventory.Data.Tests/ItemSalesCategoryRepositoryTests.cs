@@ -5,7 +5,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class ItemSalesCategoryRepositoryTests : DatabaseTest
     {
-        [Fact] // G4.24
+        [Fact]
         public void GetBySalesItemDeptId_orders_the_departments_categories_by_sort_code_then_name()
         {
             Execute(@"INSERT INTO tbItemSalesCategory (ItemSalesCategoryID, SalesItemDeptID, SortCode, Name) VALUES

@@ -13,7 +13,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbItemTopping (BreakSetID, ItemID, ToppingCount, ToppingQty, ToppingUnitID) VALUES (10, 100, 2, 30.5, 1), (10, 101, 1, 2, 2), (11, 100, 3, 45, 1)");
         }
 
-        [Fact] // G7.24
+        [Fact]
         public void GetByBreakSetID_lists_the_toppings_with_their_unit()
         {
             var toppings = new ItemToppingRepository().GetByBreakSetID(10, null).OrderBy(t => t.ItemID).ToList();

@@ -17,7 +17,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbModifierReplacement (ModifierRuleID, ItemID) VALUES (3, 100), (4, NULL)");
         }
 
-        [Fact] // G7.19
+        [Fact]
         public void Rules_are_queried_in_order_by_modifier_and_by_execution_order()
         {
             Assert.Equal(new[] { 2, 1, 3, 4 }, repository.GetModifierRules().Select(r => r.Id));
@@ -27,13 +27,13 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 3, 4 }, repository.GetModifierRulesAfterExecutionOrder(2).Select(r => r.Id).OrderBy(id => id));
         }
 
-        [Fact] // G7.20
+        [Fact]
         public void GetNumberOfRules_counts_the_rules()
         {
             Assert.Equal(4, repository.GetNumberOfRules());
         }
 
-        [Fact] // G7.21
+        [Fact]
         public void Save_inserts_a_new_rule_before_its_replacement()
         {
             var item = Session.Get<Brinofen.BusinessObjects.Item>(100L);

@@ -25,7 +25,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G4.15
+        [Fact]
         public void UpdateMPCItemDetailPMAdjustment_sets_the_settings_of_the_detail()
         {
             Assert.Equal(1, repository.UpdateMPCItemDetailPMAdjustment(10, true, true, 1.2345m));
@@ -37,7 +37,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0, repository.UpdateMPCItemDetailPMAdjustment(30, true, false, 1m));
         }
 
-        [Fact] // G4.16
+        [Fact]
         public void UpdatePMStartTime_sets_the_start_time_of_the_owning_mpc()
         {
             DateTime start = new DateTime(2024, 3, 4, 14, 30, 0);

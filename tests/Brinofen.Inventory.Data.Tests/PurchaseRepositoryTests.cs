@@ -19,7 +19,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (10, 2, '2024-03-04', 'TRX_PURCHASE_TYPE', 4, 8), (10, 2, '2024-03-05', 'TRX_SPOILAGE_TYPE', 9, 9)");
         }
 
-        [Fact] // G3.6
+        [Fact]
         public void Purchases_add_the_receipts_and_purchase_adjustments_of_the_period()
         {
             var repository = new PurchaseRepository();
@@ -32,7 +32,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(18m, all.Single(p => p.ItemID == 1).Value);
         }
 
-        [Fact] // slip: UNION dropped a receive-log subtotal equal to the adjustment subtotal
+        [Fact] // UNION dropped a receive-log subtotal equal to the adjustment subtotal
         public void Equal_receipt_and_adjustment_subtotals_both_count()
         {
             var repository = new PurchaseRepository();
@@ -43,7 +43,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(16m, repository.GetAllItemPurchases(10, Start, End).Single(p => p.ItemID == 2).Value);
         }
 
-        [Fact] // G3.6
+        [Fact]
         public void Purchase_returns_add_the_negative_receipts_negated_and_return_adjustments()
         {
             var repository = new PurchaseRepository();
@@ -69,7 +69,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetAllItemPurchaseReturns(12, Start, End));
         }
 
-        [Fact] // G3.7
+        [Fact]
         public void GetPurchasesForExportBRARITIA_returns_the_invoices_of_the_period()
         {
             Execute(@"INSERT INTO tbTransactionSupplyOrder (EntityID, InvoiceNumber, VendorName, InvoiceDate, InvoiceTotal) VALUES
@@ -85,7 +85,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetPurchasesForExportBRARITIA(12, Start, End, End));
         }
 
-        [Fact] // G3.6
+        [Fact]
         public void GetItemPurchases_closes_its_connection_when_the_query_fails()
         {
             Execute("DROP TABLE tbTransactionReceiveLog");

@@ -7,7 +7,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class ReportingTransactionSupplyOrderRepositoryTests : DatabaseTest
     {
-        [Fact] // G3.15
+        [Fact]
         public void Invoice_tracker_splits_each_invoice_of_the_range_into_cost_classifications()
         {
             Execute(@"INSERT INTO tbProductCostClassification (Description) VALUES ('Food'), ('Drink'), ('Consumables'), ('Equipment');
@@ -33,7 +33,7 @@ namespace Brinofen.Inventory.Data.Tests
                 .GetInvoiceTrackerLineItemsByEntityAndDateRange(10, new DateTimeRange(new DateTime(2024, 3, 1), new DateTime(2024, 3, 8))));
         }
 
-        [Fact] // G3.15
+        [Fact]
         public void Invoices_of_two_suppliers_with_one_number_stay_apart()
         {
             Execute(@"INSERT INTO tbProductCostClassification (Description) VALUES ('Food'), ('Drink');

@@ -5,7 +5,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class TransactionItemClassRepositoryTests : DatabaseTest
     {
-        [Fact] // G3.18
+        [Fact]
         public void GetTransactionItemClass_returns_the_item_class_rows_of_the_sales_line()
         {
             Execute("INSERT INTO tbTransactionItemClass (TransactionItemClassID, TransactionSalesItemID) VALUES (1, 100), (2, 101), (3, 100)");

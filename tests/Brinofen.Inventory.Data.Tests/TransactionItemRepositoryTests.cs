@@ -34,7 +34,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (1, '2024-03-01 00:00:00', 101, 30, 0, 0, 3), (1, '2024-03-01 00:00:00', 102, 40, 0, 0, 1), (2, '2024-03-01 00:00:00', 100, 14, 0, 0, 10)");
         }
 
-        [Fact] // G7.11
+        [Fact]
         public void GetSoldItemsByEntityInRange_sums_cost_and_quantity_per_item_of_the_trading_days()
         {
             var items = repository.GetSoldItemsByEntityInRange(1, new DateTimeRange(March1, March1.AddDays(1).AddHours(6)))
@@ -45,7 +45,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 3d, 4d }, items.Select(i => i.Quantity));
         }
 
-        [Fact] // G7.12
+        [Fact]
         public void GetTotalTheoreticalCost_sums_the_items_sold_in_the_groups_or_subgroups()
         {
             var range = new DateTimeRange(March1, March1.AddDays(1).AddHours(6));
@@ -55,7 +55,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(6.5m, repository.GetTotalTheoreticalCostBySubGroup(1, range, new[] { "5", "6" }));
         }
 
-        [Fact] // G7.13
+        [Fact]
         public void GetCostByGroupByEntityForRange_is_opening_plus_purchases_and_transfers_less_closing_of_IV_items()
         {
             var range = new DateTimeRange(March1, March1.AddDays(2));
@@ -70,7 +70,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0m, repository.GetCostBySubGroupByEntityForRange(1, new[] { "99" }, new DateTimeRange(March1, March1.AddDays(2))));
         }
 
-        [Fact] // G7.14
+        [Fact]
         public void GetCostForMultipleEntitiesForRange_costs_each_entitys_own_trading_day()
         {
             var range = new DateTimeRange(March1, March1.AddDays(1));
@@ -79,7 +79,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new Dictionary<long, decimal> { { 1, 3m } }, repository.GetCostBySubGroupForMultipleEntitiesForRange(new List<long> { 1 }, new[] { "5" }, range));
         }
 
-        [Fact] // G7.15
+        [Fact]
         public void ListByEntityIdTransactionDateAndTransactionSummaryId_lists_the_items_of_the_pos_transaction()
         {
             var item = repository.ListByEntityIdTransactionDateAndTransactionSummaryId(5, 1, new DateTime(2024, 3, 1, 12, 0, 0)).Single();

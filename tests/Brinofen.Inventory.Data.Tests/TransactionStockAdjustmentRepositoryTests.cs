@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class TransactionStockAdjustmentRepositoryTests : DatabaseTest
     {
-        [Fact] // G3.17
+        [Fact]
         public void GetAdjustmentsByEntityAndBusinessDay_returns_the_spoilage_of_the_day_with_an_entity_item()
         {
             Execute(@"INSERT INTO tbEntityItem (EntityID, ItemID) VALUES (10, 1), (10, 2);

@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
                 return reader.Read() ? new TransactionStockCountLocationDetail(reader) : null;
         }
 
-        [Fact] // G3.1
+        [Fact]
         public void The_lines_not_ready_to_apply_are_counted_then_set_ready_with_zero_counts()
         {
             var repository = new TransactionStockCountLocationDetailRepository();
@@ -45,7 +45,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0, new TransactionStockCountLocationDetailRepository().GetNoOfNotReadyToApplyItem(8));
         }
 
-        [Fact] // G3.4
+        [Fact]
         public void ListChangeApplyItems_returns_the_lines_to_change_or_apply()
         {
             TransactionStockCountLocationDetailList lines = TransactionStockCountLocationDetailRepository.ListChangeApplyItems(1);
@@ -53,7 +53,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new long?[] { 2, 3 }, lines.Select(l => l.ItemID).OrderBy(id => id));
         }
 
-        [Fact] // G3.5
+        [Fact]
         public void A_line_is_overwritten_read_back_and_its_change_flag_cleared()
         {
             var countTime = new DateTime(2024, 3, 1, 10, 30, 0);
@@ -87,7 +87,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbVendorEntityItem (EntityID, ItemID, VendorID, PurchaseUnit, StockCountUnit2ID, PerformStockCount) VALUES (20, 1, 7, 'Carton', 2, 1)");
         }
 
-        [Fact] // G3.2
+        [Fact]
         public void A_new_count_gets_a_line_per_active_location_item_and_vendor_pack_of_the_count_type()
         {
             SeedLocations();
@@ -122,7 +122,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(0, lines.Single().ReadyToApply);
         }
 
-        [Fact] // G3.3
+        [Fact]
         public void InsertNewItemsIntoOpenCounts_runs_a_cursor_batch_per_entity_and_item()
         {
             var repository = new TransactionStockCountLocationDetailRepository();

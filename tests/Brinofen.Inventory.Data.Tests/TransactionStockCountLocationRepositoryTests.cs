@@ -27,7 +27,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 11, 7, 2.25, 6.5, '2024-03-04 22:00:00', 1), (1, 11, 9, 2.0, 9, '2024-03-01 22:00:00', 2)");
         }
 
-        [Fact] // G4.5
+        [Fact]
         public void GetByApplyDate_returns_applied_manual_counts_in_the_window_newest_first()
         {
             var counts = new TransactionStockCountLocationRepository(Session).GetByApplyDate(1, March.Start, March.End);
@@ -36,7 +36,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new DateTime(2024, 3, 4, 22, 0, 0), counts[0].ApplyDate);
         }
 
-        [Fact] // G4.6
+        [Fact]
         public void Last_stock_count_before_a_date_by_type_monthly_or_any()
         {
             var repository = new TransactionStockCountLocationRepository(Session);
@@ -49,7 +49,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetLastStockCountByEntityAndDate(1, new DateTime(2024, 3, 1)));
         }
 
-        [Fact] // G4.7
+        [Fact]
         public void GetCurrentCounts_unions_the_latest_open_lines_with_the_latest_applied_counts()
         {
             var counts = new TransactionStockCountLocationRepository(Session).GetCurrentCountsByApplyDateForEntity(1, March).ToList();
@@ -74,7 +74,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetCurrentDailyCountsByApplyDateForEntity(1, March));
         }
 
-        [Fact] // G4.8
+        [Fact]
         public void GetAppliedCountByApplyDateForEntity_returns_the_count_lines_with_on_hand_and_ready_time()
         {
             var count = new TransactionStockCountLocationRepository(Session).GetAppliedCountByApplyDateForEntity(1, 1).Single();
@@ -85,7 +85,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new DateTime(2024, 3, 4, 21, 45, 0), count.ReadyToApplyTime);
         }
 
-        [Fact] // G4.9
+        [Fact]
         public void GetStockCountForExport_resolves_the_reference_to_the_supply_order_number()
         {
             Execute("INSERT INTO tbTransactionSupplyOrder (EntityID, iTransaction_num, TransactionSalesOrderID) VALUES (1, 'PO-77', 'SO-1')");
@@ -101,7 +101,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Throws<InvalidOperationException>(() => repository.GetStockCountForExport(99));
         }
 
-        [Fact] // G4.10
+        [Fact]
         public void GetPosOpenCloseAndStockCountTimesByStore_lists_each_store_day_with_its_counts()
         {
             Execute(@"INSERT INTO tbEntity (EntityID, StoreNumber) VALUES (1, '001'), (2, '002');
@@ -120,7 +120,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(rows[1].TransactionStockCountLocationID);
         }
 
-        [Fact] // G4.11
+        [Fact]
         public void CheckCurrentCountInProgress_is_true_only_for_a_location_of_an_open_count()
         {
             var repository = new TransactionStockCountLocationRepository(Session);

@@ -42,7 +42,7 @@ namespace Brinofen.Inventory.Data.Tests
                     (1, 101, 41, '2024-02-29 00:00:00', '2024-02-29 10:00:00', 'nobody', 4, -1, -1.25, 6, 4, 1.5, 0)");
         }
 
-        [Fact] // G7.1
+        [Fact]
         public void GetTransactionStockCountDetailWithVariance_lists_the_applied_lines_with_variance_and_last_count()
         {
             var lines = repository.GetTransactionStockCountDetailWithVariance(41);
@@ -72,7 +72,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(line.LastStockCount);
         }
 
-        [Fact] // G7.2
+        [Fact]
         public void GetOpenAndPartiallyAppliedTransactionStockCount_gives_the_status_of_each_open_store()
         {
             var statuses = repository.GetOpenAndPartiallyAppliedTransactionStockCount(new DateTime(2024, 2, 29));
@@ -83,7 +83,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("Open", statuses.Single(s => s.Entity == "Store B").Status);
         }
 
-        [Fact] // G7.3
+        [Fact]
         public void GetStockOnHandForExport_lists_the_count_with_the_end_of_its_month()
         {
             var items = repository.GetStockOnHandForExport(1, new DateTime(2024, 2, 10), 41).OrderBy(i => i.ItemID).ToList();
@@ -97,7 +97,7 @@ namespace Brinofen.Inventory.Data.Tests
                 Assert.Equal(new[] { "Bakery", "Freezer" }, Rows(reader, "Description").OrderBy(d => d));
         }
 
-        [Fact] // G7.4
+        [Fact]
         public void GetLastStockCountDateForAllItemsByEntityId_gives_the_last_count_of_each_counted_item()
         {
             var item = repository.GetLastStockCountDateForAllItemsByEntityId(1).Single();
@@ -107,7 +107,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { "Flour", "Food", "Baking", "I100" }, new[] { item.Description, item.ItemGroup, item.ItemSubGroup, item.ItemCode });
         }
 
-        [Fact] // G7.5
+        [Fact]
         public void Count_report_readers_give_the_latest_count_in_range_or_a_zero_row_for_an_item()
         {
             using (IDataReader reader = TransactionStockCountReportingRepository.GetCountReportByApplyDateData_Reader(1, new DateTime(2024, 1, 1), new DateTime(2024, 3, 1)))
@@ -129,7 +129,7 @@ namespace Brinofen.Inventory.Data.Tests
             return rows;
         }
 
-        [Fact] // G7.1, G7.3, G7.4
+        [Fact]
         public void Readers_close_their_connection_when_the_query_fails()
         {
             Execute("DROP TABLE tbItem");

@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class TransactionTransferRepositoryTests : DatabaseTest
     {
-        [Fact] // G4.23
+        [Fact]
         public void CheckTransferExists_matches_a_received_transfer_on_entities_and_dates()
         {
             Execute(@"INSERT INTO tbTransactionTransfer (TransferFromEntityID, TransferToEntityID, TransferStatus, TransferDate, ReceiveDate) VALUES

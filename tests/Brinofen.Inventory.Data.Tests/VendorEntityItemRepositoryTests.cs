@@ -13,7 +13,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (1, 1, 100, 9, 'V100', 2, 10), (2, 1, 101, 9, 'V101', NULL, NULL), (3, 2, 100, 9, 'V100', 1, NULL)");
         }
 
-        [Fact] // G7.22
+        [Fact]
         public void Get_finds_the_item_by_id_or_by_entity_vendor_code_and_item()
         {
             Assert.Equal(2, repository.Get(3L).EntityID);
@@ -22,7 +22,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.Get(1, 9, "V999", 100));
         }
 
-        [Fact] // G7.23
+        [Fact]
         public void ClearVendorEntityItemMinMax_clears_the_levels_and_returns_the_number_cleared()
         {
             Assert.Equal("2", repository.ClearVendorEntityItemMinMax());
