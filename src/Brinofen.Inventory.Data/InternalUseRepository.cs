@@ -125,7 +125,7 @@ namespace Brinofen.Inventory.Data {
                  itemID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
 		}
 		public static IDataReader GetAllItemInternalUse_Reader(Int64? 
                  entityID, 
@@ -198,7 +198,7 @@ namespace Brinofen.Inventory.Data {
 		return GetAllItemInternalUse_Reader(entityID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
 		}
     }
 

@@ -61,7 +61,7 @@ WHERE BreakSetID = @BreakSetID
 
         public static IDataReader GetByBreakSetID_Reader(int breakSetID)
         {
-            return GetByBreakSetID_Reader(breakSetID, (IDbTransaction)null);
+            return GetByBreakSetID_Reader(breakSetID, null);
         }
     }
 }

@@ -196,7 +196,7 @@ namespace Brinofen.Inventory.Data {
                  itemID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
 		}
 		public static IDataReader GetAllItemPurchases_Reader(Int64? 
                  entityID, 
@@ -283,7 +283,7 @@ namespace Brinofen.Inventory.Data {
 		return GetAllItemPurchases_Reader(entityID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
 		}
 
     public static IDataReader GetItemPurchaseReturns_Reader(Int64? 
@@ -378,7 +378,7 @@ namespace Brinofen.Inventory.Data {
                  itemID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
     }
     public static IDataReader GetAllItemPurchaseReturns_Reader(
                  Int64? entityID, 
@@ -461,7 +461,7 @@ namespace Brinofen.Inventory.Data {
     return GetAllItemPurchaseReturns_Reader(entityID, 
                  startDate, 
                  endDate,
-                  (IDbTransaction)null);
+                  null);
     }
 
     public static IDataReader GetPurchasesForExportBRARITIA_Reader(
@@ -526,7 +526,7 @@ namespace Brinofen.Inventory.Data {
                  startDate, 
                  endDate,
                  currentDate,
-                  (IDbTransaction)null);
+                  null);
     }
     
 }
