@@ -43,8 +43,7 @@ namespace Brinofen.Inventory.Data
 		
         public static TransactionStockCountLocationDetailList ListChangeApplyItems(long transactionStockCountLocationID)
         {
-            TransactionStockCountLocationDetailList data = new TransactionStockCountLocationDetailList(TransactionStockCountLocationDetail_ListChangeApply_Reader(transactionStockCountLocationID));
-            return data;
+            return new TransactionStockCountLocationDetailList(TransactionStockCountLocationDetail_ListChangeApply_Reader(transactionStockCountLocationID));
         }
 
 		/// <summary>
@@ -437,7 +436,7 @@ namespace Brinofen.Inventory.Data
                 cmd.Parameters.Add(DataHelper.CreateParameter("@CountTypeID", SqlDbType.Int, DataHelper.ParameterDbValue(countTypeID)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@ApplyDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(applyDate)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@ApplicablePeriod", SqlDbType.DateTime, DataHelper.ParameterDbValue(applicablePeriod)));
-                cmd.Parameters.Add(DataHelper.CreateParameter("@CheckAllApply", SqlDbType.Bit, DataHelper.ParameterDbValue((object) checkAllApply)));
+                cmd.Parameters.Add(DataHelper.CreateParameter("@CheckAllApply", SqlDbType.Bit, DataHelper.ParameterDbValue(checkAllApply)));
                 cmd.Parameters.Add(DataHelper.CreateParameter("@FilteredItems", SqlDbType.Structured, DataHelper.ParameterDbValue(filteredItems), "UDT_ListOfLong"));
                 object val = cmd.ExecuteScalar();
 				retval = ( val == null || val == DBNull.Value ) ? (decimal?) null : (decimal) val;
@@ -706,7 +705,7 @@ namespace Brinofen.Inventory.Data
 				cmd.Parameters.Add(DataHelper.CreateParameter("@ReadyToChange", SqlDbType.Int, 4, DataHelper.ParameterDbValue(readyToChange)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@VendorEntityItemID", SqlDbType.BigInt, 8, DataHelper.ParameterDbValue(vendorEntityItemID)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@CountTime", SqlDbType.DateTime, 8, DataHelper.ParameterDbValue(countTime)));
-				cmd.Parameters.Add(DataHelper.CreateParameter("@HasVariance", SqlDbType.Bit, DataHelper.ParameterDbValue((object) hasVariance)));
+				cmd.Parameters.Add(DataHelper.CreateParameter("@HasVariance", SqlDbType.Bit, DataHelper.ParameterDbValue(hasVariance)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@StockOnHand4", SqlDbType.Float, 8, DataHelper.ParameterDbValue(stockOnHand4)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@StockUnit4", SqlDbType.VarChar, 50, DataHelper.ParameterDbValue(stockUnit4)));
 				retValue = cmd.ExecuteNonQuery();	
