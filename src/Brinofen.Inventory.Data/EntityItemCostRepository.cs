@@ -29,7 +29,7 @@ namespace Brinofen.Inventory.Data
             {
                 return cost.InventoryUnitCost;
             }
-            return (decimal)0;
+            return 0;
         }
 
         public IEnumerable<EntityItemCost> GetCurrentCostsByDateForEntity(long entityId, System.DateTime costDate)
