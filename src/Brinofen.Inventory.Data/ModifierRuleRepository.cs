@@ -66,17 +66,17 @@ namespace Brinofen.Inventory.Data
         
         public IEnumerable<ModifierRule> GetModifierRulesAfterExecutionOrder(int orderNumber)
         {
-            IList<ModifierRule> modifierRule;
+            IList<ModifierRule> modifierRules;
             using (var transaction = Session.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
-                modifierRule = Session.QueryOver<ModifierRule>()
+                modifierRules = Session.QueryOver<ModifierRule>()
                                         .Where(x => x.ExecutionOrder > orderNumber)
                                         .List();
 
                 transaction.Commit();
             }
 
-            return modifierRule;
+            return modifierRules;
         }
 
         public int GetNumberOfRules()
