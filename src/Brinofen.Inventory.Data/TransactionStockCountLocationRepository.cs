@@ -229,8 +229,6 @@ ORDER BY ItemID")
 
         public IEnumerable<CountWithCost> GetAppliedCountByApplyDateForEntity(long entityId, long stockCountLocationId)
         {
-            IList<CountWithCost> result;
-
             var query = Session.CreateSQLQuery(
                 @"SELECT 
 	tsc.ItemID AS ItemId, 
@@ -253,9 +251,7 @@ ORDER BY ItemID")
                 .SetInt64("stockCountLocationId", stockCountLocationId)
                 .SetResultTransformer(Transformers.AliasToBean<CountWithCost>());
 
-            result = query.List<CountWithCost>();
-            
-            return result;
+            return query.List<CountWithCost>();
         }
 
         public StockCountLocation GetStockCountForExport(long stockCountLocationId)
@@ -279,11 +275,11 @@ WHERE
 
         public StockCountLocation GetLastStockCountByCountType(long entityId, int countTypeId, DateTime maxApplyDate)
         {
-            StockCountLocation counts;
+            StockCountLocation lastCount;
             using (var tx = Session.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
                 Session.Clear();
-                counts = Session.QueryOver<StockCountLocation>()
+                lastCount = Session.QueryOver<StockCountLocation>()
                     .Where(x => x.EntityID == entityId 
                             && x.ApplyDate < maxApplyDate 
                             && x.Status == "Applied" 
@@ -295,7 +291,7 @@ WHERE
                     .SingleOrDefault();
                 tx.Commit();
             }
-            return counts;
+            return lastCount;
         }
 
         public TransactionStockCountLocationList GetPosOpenCloseAndStockCountTimesByStore(DateTime selectedDate)
