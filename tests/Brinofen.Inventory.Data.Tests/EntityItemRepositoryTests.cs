@@ -30,7 +30,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbVendorEntityItem (EntityID, ItemID) VALUES (1, 1)");
         }
 
-        [Fact] // G6.1
+        [Fact]
         public void ListItemsForUPTDepletion_returns_the_depletion_items_with_item_and_quantity_data()
         {
             var item = new EntityItemRepository(Session).ListItemsForUPTDepletion(1).Single();
@@ -44,7 +44,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(2.50m, item.InventoryUnitCost);
         }
 
-        [Fact] // G6.2
+        [Fact]
         public void GetEntityItemCommonDataForStockReports_returns_groups_units_rates_and_costs()
         {
             var items = new EntityItemRepository(Session).GetEntityItemCommonDataForStockReports(1).OrderBy(i => i.ItemId).ToList();
@@ -58,7 +58,7 @@ namespace Brinofen.Inventory.Data.Tests
                     items[1].ItoRConversionRate, items[1].ProductCostClassification, items[1].Brand });
         }
 
-        [Fact] // G6.2
+        [Fact]
         public void GetEntityItemCommonDataForStockCountReportsByCountType_matches_the_mask_against_default_or_specific_count_types()
         {
             var repository = new EntityItemRepository(Session);
@@ -69,7 +69,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetEntityItemCommonDataForStockCountReportsByCountType(1, 8));
         }
 
-        [Fact] // G6.3
+        [Fact]
         public void Entity_items_missing_stock_take_unit_1_are_listed_then_given_the_purchase_unit()
         {
             var repository = new EntityItemRepository(Session);
@@ -87,7 +87,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(repository.GetEntityItemsMissingStockTakeUnit1Uom());
         }
 
-        [Fact] // G6.4
+        [Fact]
         public void SyncAutoOrderTypeForSuggestedOrderEntityItems_gives_depletion_items_UPT_and_others_projected_order()
         {
             var repository = new EntityItemRepository(Session);
@@ -98,7 +98,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetEntityItem(2, 2).AutoOrderTypeID);
         }
 
-        [Fact] // G6.4
+        [Fact]
         public void SyncAutoOrderTypeForUsageOrderEntityItems_gives_every_item_UPT()
         {
             var repository = new EntityItemRepository(Session);
@@ -109,7 +109,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetEntityItem(2, 2).AutoOrderTypeID);
         }
 
-        [Fact] // G6.5
+        [Fact]
         public void Entity_items_past_their_discontinue_date_are_listed_then_discontinued()
         {
             var repository = new EntityItemRepository(Session);
@@ -123,7 +123,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("0", repository.DiscontinueEntityItems(1));
         }
 
-        [Fact] // G6.6
+        [Fact]
         public void Entity_items_follow_their_vendor_entity_items()
         {
             var repository = new EntityItemRepository(Session);
@@ -135,7 +135,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("0", repository.ActivateEntityItemFromVendorEntityItems(1));
         }
 
-        [Fact] // G6.7
+        [Fact]
         public void Entity_items_load_one_some_all_or_the_in_use_BOM_items()
         {
             var repository = new EntityItemRepository(Session);

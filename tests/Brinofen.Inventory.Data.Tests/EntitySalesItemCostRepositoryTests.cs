@@ -22,7 +22,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbEntitySalesItem (EntityID, SalesItemID) VALUES (1, 10), (1, 11), (1, 12)");
         }
 
-        [Fact] // G6.8
+        [Fact]
         public void Costs_are_read_by_date_as_the_latest_per_sales_item_or_one_by_key()
         {
             var repository = new EntitySalesItemCostRepository();
@@ -34,7 +34,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetEntitySalesItemCost(1, 11, February, 1));
         }
 
-        [Fact] // G6.9
+        [Fact]
         public void SaveEntitySalesItemCost_updates_by_id_or_inserts_and_sets_the_new_id()
         {
             var repository = new EntitySalesItemCostRepository();
@@ -50,7 +50,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(6L, repository.GetEntitySalesItemCost(1, 12, February, 1).EntitySalesItemCostID);
         }
 
-        [Fact] // G6.9
+        [Fact]
         public void SaveEntitySalesItemCosts_runs_in_the_callers_transaction()
         {
             var repository = new EntitySalesItemCostRepository();
@@ -70,7 +70,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new decimal?[] { 1.50m, 2.00m }, repository.ListEntitySalesItemCostByEntityDate(1, January, 1).Select(c => c.SalesCost).OrderBy(c => c));
         }
 
-        [Fact] // G6.10
+        [Fact]
         public void BatchUpdateSalesItemCosts_checks_the_batch_size_and_needs_a_SqlConnection()
         {
             var repository = new EntitySalesItemCostRepository();
@@ -80,7 +80,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Throws<InvalidCastException>(() => repository.BatchUpdateSalesItemCosts(costs, 10, null));
         }
 
-        [Fact] // G6.11
+        [Fact]
         public void PaperFoodCost_readers_return_food_and_paper_cost_per_sales_item_code()
         {
             using (IDataReader reader = EntitySalesItemCostRepository.ListEntitySalesItemPaperFoodCost_Reader(1, February))

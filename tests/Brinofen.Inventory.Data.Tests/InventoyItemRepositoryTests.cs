@@ -18,7 +18,7 @@ namespace Brinofen.Inventory.Data.Tests
             return Session.Get<InventoryItem>(itemId).InventoryItemProductCostClassification?.ProductCostClassification.ProductCostClassificationID;
         }
 
-        [Fact] // G6.17
+        [Fact]
         public void ChangeProductCostClassification_sets_changes_and_clears_the_classification()
         {
             var repository = new InventoyItemRepository(Session);

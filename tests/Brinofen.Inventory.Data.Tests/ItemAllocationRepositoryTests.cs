@@ -15,7 +15,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbItemQty (EntityID, ItemID, fOnHand_qty, fOnOrder_qty) VALUES (1, 1, 12.5, 4), (2, 1, 3, 0)");
         }
 
-        [Fact] // G6.18
+        [Fact]
         public void GetItemAllocationExportData_returns_the_items_active_on_the_day_with_their_quantities()
         {
             var repository = new ItemAllocationRepository(Session);

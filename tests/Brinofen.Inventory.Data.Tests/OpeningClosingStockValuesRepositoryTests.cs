@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class OpeningClosingStockValuesRepositoryTests : DatabaseTest
     {
-        [Fact] // G5.20
+        [Fact]
         public void GetTotalActualCost_adds_opening_purchases_and_transfers_less_closing_over_the_items()
         {
             Execute(@"INSERT INTO tbDailyStockBalance (EntityID, BusinessDay, ItemId, PurchaseExclReturnsValue, TransferInValue, TransferOutValue, ClosingStockValue) VALUES

@@ -13,7 +13,7 @@ namespace Brinofen.Inventory.Data.Tests
             repository = new ProductCostClassificationRepository(Session);
         }
 
-        [Fact] // G5.18
+        [Fact]
         public void Classifications_are_listed_by_name_and_found_by_name()
         {
             Assert.Equal(new[] { "Beverage", "Consumables", "Food" }, repository.GetAll().Select(c => c.Name));
@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.False(repository.DoesNameExists("Paper"));
         }
 
-        [Fact] // G5.19
+        [Fact]
         public void DeleteByID_removes_the_classification_and_ignores_a_missing_id()
         {
             repository.DeleteByID(1);

@@ -6,7 +6,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class QueryOverExtensionsTests : DatabaseTest
     {
-        [Fact] // G5.21
+        [Fact]
         public void ListAs_fills_the_example_type_from_the_projection_in_order()
         {
             Execute("INSERT INTO tbProductCostClassification (Name) VALUES ('Food'), ('Beverage')");

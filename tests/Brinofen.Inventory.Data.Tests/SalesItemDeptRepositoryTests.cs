@@ -5,7 +5,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class SalesItemDeptRepositoryTests : DatabaseTest
     {
-        [Fact] // G6.19
+        [Fact]
         public void GetAllDept_orders_by_sort_code_then_name()
         {
             Execute("INSERT INTO tbSalesItemDept (SalesItemDeptID, Name, SortCode) VALUES (1, 'Food', 2), (2, 'Drinks', 1), (3, 'Desserts', 2)");

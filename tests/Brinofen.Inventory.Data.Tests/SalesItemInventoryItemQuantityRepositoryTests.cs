@@ -25,7 +25,7 @@ namespace Brinofen.Inventory.Data.Tests
             repository = new SalesItemInventoryItemQuantityRepository(Session);
         }
 
-        [Fact] // G5.10
+        [Fact]
         public void Get_for_a_service_type_adds_the_undecided_rows_per_item()
         {
             var one = repository.Get(1, 20, 300, DineIn);
@@ -47,7 +47,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.Get(1, 20, 302, null));
         }
 
-        [Fact] // G5.11
+        [Fact]
         public void The_raw_rows_are_listed_by_entity_sales_item_and_item()
         {
             Assert.Equal(4, repository.Get(1, 20).Count);
@@ -57,7 +57,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(6, repository.GetAll().Count);
         }
 
-        [Fact] // G5.12
+        [Fact]
         public void GetUpdateData_needs_an_item_or_a_sales_item_and_then_a_SqlConnection()
         {
             var data = repository.GetUpdateData(long.MinValue, 0, 0, DateTime.Now);
@@ -67,7 +67,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("GetUpdateData only supports SqlConnection.", error.Message);
         }
 
-        [Fact] // G5.13
+        [Fact]
         public void GetEntityItemPollingInfo_needs_a_SqlConnection()
         {
             Assert.Empty(repository.GetEntityItemPollingInfo(new long[0], new[] { 300L }));
@@ -75,7 +75,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("GetEntityItemPollingInfo only supports SqlConnection.", error.Message);
         }
 
-        [Fact] // G5.14
+        [Fact]
         public void GetEntitySalesItemIdsForUpdate_needs_a_SqlConnection()
         {
             Assert.Empty(repository.GetEntitySalesItemIdsForUpdate(new[] { 1L }, null, DateTime.Now));
@@ -83,7 +83,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("GetEntitySalesItemIdsForUpdate only supports SqlConnection.", error.Message);
         }
 
-        [Fact] // G5.15
+        [Fact]
         public void MergeSalesItemQuantities_needs_a_SqlConnection()
         {
             repository.MergeSalesItemQuantities(new SalesItemInventoryItemQuantity[0], DateTime.Now);
@@ -91,7 +91,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal("MergeSalesItemQuantities only supports SqlConnection.", error.Message);
         }
 
-        [Fact] // G5.12
+        [Fact]
         public void ListByEntityItemSalesItem_gives_the_entities_sales_items_items_recipes_boms_and_conversions_of_a_change()
         {
             Execute(@"INSERT INTO tbSalesItem (SalesItemID, PLStatus) VALUES (20, 1), (21, NULL), (22, 1);
@@ -114,7 +114,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G5.13
+        [Fact]
         public void ListEntityItemsPollingInfo_gives_the_entity_items_of_the_entities_and_items()
         {
             Execute("INSERT INTO tbEntityItem (EntityID, ItemID, InUse, AverageCost) VALUES (1, 300, 1, 2.5), (1, 301, 1, 3), (2, 300, 0, 4), (3, 300, 1, 5)");
@@ -125,7 +125,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G5.14
+        [Fact]
         public void ListEntitySalesItemsIdsForUpdate_gives_the_pairs_not_updated_since_the_time()
         {
             Execute(@"INSERT INTO tbEntitySalesItem (EntityID, SalesItemID) VALUES (1, 20), (1, 21), (2, 20), (3, 20);
@@ -138,7 +138,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G5.15
+        [Fact]
         public void UpdateByDataTable_replaces_the_rows_of_the_same_key_and_adds_the_others()
         {
             DataTable table = new DataTable();

@@ -31,7 +31,7 @@ namespace Brinofen.Inventory.Data.Tests
             return Tuple.Create(description, (decimal?)amount);
         }
 
-        [Fact] // G6.14
+        [Fact]
         public void Sales_totals_are_summed_per_department_over_the_business_days_both_ends_included()
         {
             var repository = new SalesRepository();

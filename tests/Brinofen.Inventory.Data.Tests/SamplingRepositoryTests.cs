@@ -22,7 +22,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (6, 9, '2024-03-03 00:00:00', 'TRX_SAMPLING_TYPE', 10, 20)");
         }
 
-        [Fact] // G5.16
+        [Fact]
         public void Sampling_sums_the_sampling_adjustments_of_the_period()
         {
             var item = (Sampling)repository.GetItemSampling(5, 9, start, end);

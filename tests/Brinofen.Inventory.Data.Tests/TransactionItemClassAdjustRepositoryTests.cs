@@ -5,7 +5,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class TransactionItemClassAdjustRepositoryTests : DatabaseTest
     {
-        [Fact] // G5.22
+        [Fact]
         public void The_session_of_the_repository_stores_and_loads_adjustments()
         {
             Execute("INSERT INTO tbTransactionItemClassAdjust (TransactionItemClassAdjustID) VALUES (1)");

@@ -12,7 +12,7 @@ namespace Brinofen.Inventory.Data.Tests
                 VALUES (1, 5, 100, 10, 2.50, 1, 1), (2, 5, 101, 11, 0.75, 3, 2), (3, 6, 102, 10, 1.00, 1, 1)");
         }
 
-        [Fact] // G6.12
+        [Fact]
         public void ListByTransactionSummaryId_returns_the_non_sales_lines_of_the_summary()
         {
             var lines = new TransactionNonSalesRepository().ListByTransactionSummaryId(5).OrderBy(l => l.SequenceNo).ToList();
@@ -23,7 +23,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Empty(new TransactionNonSalesRepository().ListByTransactionSummaryId(7));
         }
 
-        [Fact] // G6.13
+        [Fact]
         public void Save_inserts_with_a_new_id_updates_by_id_and_Delete_removes()
         {
             var repository = new TransactionNonSalesRepository();

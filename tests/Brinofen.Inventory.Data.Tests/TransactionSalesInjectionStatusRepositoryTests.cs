@@ -20,7 +20,7 @@ namespace Brinofen.Inventory.Data.Tests
                 (4, '2024-02-27 00:00:00', 8, '2024-03-05 09:00:00', 70, 0, 0, 10, 42, NULL)");
         }
 
-        [Fact] // G5.1
+        [Fact]
         public void GetSalesInjectionByEntityAndDate_matches_the_target_day_whatever_the_time()
         {
             var requests = repository.GetSalesInjectionByEntityAndDate(7, new DateTime(2024, 3, 5, 12, 0, 0));
@@ -28,7 +28,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new long?[] { 1, 2 }, requests.Select(r => r.SalesInjectionStatusId).OrderBy(id => id));
         }
 
-        [Fact] // G5.2
+        [Fact]
         public void GetSalesInjectionStatus_reads_every_column_and_GetAll_every_row()
         {
             var request = repository.GetSalesInjectionStatus(2);
@@ -51,7 +51,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetById(99));
         }
 
-        [Fact] // G5.3
+        [Fact]
         public void Save_inserts_a_new_request_with_its_identity_then_updates_and_Delete_removes_it()
         {
             var request = new TransactionSalesInjectionStatus { SourceEntityId = 5, TargetEntityId = 6, TargetDate = new DateTime(2024, 4, 1), TargetSaleAmount = 12.5m, Status = 10 };
@@ -91,7 +91,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Throws<NotSupportedException>(() => repository.GetByExample(new TransactionSalesInjectionStatus()));
         }
 
-        [Fact] // G5.4
+        [Fact]
         public void SetSalesInjectionStatus_changes_the_status_unless_it_is_30()
         {
             Assert.Equal(1, repository.SetSalesInjectionStatus(1, 20));
@@ -101,7 +101,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal((short)30, repository.GetById(2).Status);
         }
 
-        [Fact] // G5.5
+        [Fact]
         public void Reverse_copies_the_summary_and_its_line_negated_under_a_new_version()
         {
             Execute(@"INSERT INTO tbTransactionSummary (EntityID, SalesItemCount, Sales_Incl_GST_INCL, GSTAmount, Discount, TransactionDate, TransactionVersion) VALUES (7, 3, 110, 10, 5, '2024-03-05 12:00:00', 1);

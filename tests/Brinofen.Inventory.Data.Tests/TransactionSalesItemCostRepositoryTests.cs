@@ -14,7 +14,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbTransactionSalesItemCost (TransactionSalesItemId, SalesCost) VALUES (100, 1.25), (101, 3.40), (102, 9.99)");
         }
 
-        [Fact] // G6.16
+        [Fact]
         public void ListByTransactionSummaryId_returns_the_costs_of_the_transaction_lines()
         {
             var costs = new TransactionSalesItemCostRepository().ListByTransactionSummaryId(5);

@@ -5,7 +5,7 @@ namespace Brinofen.Inventory.Data.Tests
 {
     public class TransactionSalesItemModifierRepositoryTests : DatabaseTest
     {
-        [Fact] // G5.17
+        [Fact]
         public void ListByTransactionSummaryId_returns_the_modifiers_of_the_transaction_lines()
         {
             Execute(@"INSERT INTO tbTransactionSalesItem (TransactionSalesItemID, SystemTransactionID) VALUES (100, 5), (101, 5), (102, 5), (103, 6);

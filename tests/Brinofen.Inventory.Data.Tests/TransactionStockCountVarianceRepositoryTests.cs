@@ -30,7 +30,7 @@ namespace Brinofen.Inventory.Data.Tests
             }
         }
 
-        [Fact] // G5.6
+        [Fact]
         public void Insert_adds_the_variance_of_a_new_stock_count_and_overwrites_an_existing_one()
         {
             Execute("INSERT INTO tbTransactionStockCount (TransactionStockCountID, EntityID, ItemID) VALUES (4, 5, 9)");
@@ -44,7 +44,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(16m, Column("ApplyAdjust_amt", 1));
         }
 
-        [Fact] // G5.7
+        [Fact]
         public void An_inventory_message_updates_Adjust_only_and_a_stock_count_message_ApplyAdjust_too()
         {
             Assert.Equal(1, repository.UpdateForInventoryMessage(1, 6, 12m, new DateTime(2024, 3, 8)));
@@ -57,7 +57,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(14m, Column("ApplyAdjust_amt", 2));
         }
 
-        [Fact] // G5.8
+        [Fact]
         public void GetByEntityItemApplyDate_returns_the_variance_and_inventory_of_that_count()
         {
             var count = repository.GetByEntityItemApplyDate(5, 9, new DateTime(2024, 3, 5, 18, 0, 0));
@@ -69,7 +69,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Null(repository.GetByEntityItemApplyDate(5, 9, new DateTime(2024, 3, 5)));
         }
 
-        [Fact] // G5.9
+        [Fact]
         public void GetStockCountVarianceForBusinessDay_sums_the_variances_of_the_day()
         {
             var variance = repository.GetStockCountVarianceForBusinessDay(5, 9, new DateTime(2024, 3, 5));

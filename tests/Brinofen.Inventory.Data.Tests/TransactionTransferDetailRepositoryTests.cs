@@ -21,7 +21,7 @@ namespace Brinofen.Inventory.Data.Tests
                 INSERT INTO tbItem (ItemID, ItemType, SubGroupID, IncludeInForecast) VALUES (1, 'Regular', 5, 0), (2, 'Regular', NULL, 0)");
         }
 
-        [Fact] // G6.15
+        [Fact]
         public void Sent_and_received_details_are_the_received_transfers_by_receive_date_in_the_range()
         {
             var repository = new TransactionTransferDetailRepository(Session);
@@ -31,7 +31,7 @@ namespace Brinofen.Inventory.Data.Tests
             Assert.Equal(new[] { 31L }, repository.GetReceivedTransfersToEntityByRange(1, March).Select(d => d.Id));
         }
 
-        [Fact] // G6.15
+        [Fact]
         public void GetTransferDetailsByEntityAndTransferDate_takes_either_direction_and_any_status_with_both_ends_included()
         {
             var details = new TransactionTransferDetailRepository(Session).GetTransferDetailsByEntityAndTransferDate(1, March);
