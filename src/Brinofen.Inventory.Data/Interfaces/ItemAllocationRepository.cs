@@ -16,10 +16,10 @@ namespace Brinofen.Inventory.Data.Interfaces
 
         public IEnumerable<ItemAllocationExportData> GetItemAllocationExportData(long entityId, System.DateTime dateTime)
         {
-            IEnumerable<ItemAllocationExportData> ItemAllocationExportData;
+            IEnumerable<ItemAllocationExportData> itemAllocationExportData;
             using (var tx = Session.BeginTransaction(IsolationLevel.ReadUncommitted))
             {
-                ItemAllocationExportData = Session.CreateSQLQuery(@"EXEC [dbo].[qryMMSAllocation_DailyExport] :entityId, :today ")
+                itemAllocationExportData = Session.CreateSQLQuery(@"EXEC [dbo].[qryMMSAllocation_DailyExport] :entityId, :today ")
                     .SetInt64("entityId", entityId)
                     .SetDateTime("today", dateTime)
                                                 .SetResultTransformer(
@@ -27,7 +27,7 @@ namespace Brinofen.Inventory.Data.Interfaces
                                                 .List<ItemAllocationExportData>();
                 tx.Commit();
             }
-            return ItemAllocationExportData;
+            return itemAllocationExportData;
         }
     }
 }
