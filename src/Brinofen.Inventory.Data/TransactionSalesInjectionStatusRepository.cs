@@ -84,8 +84,8 @@ namespace Brinofen.Inventory.Data
                conn, CommandType.Text,transaction);
 				cmd.Parameters.Add(DataHelper.CreateParameter("@EntityID", SqlDbType.BigInt, DataHelper.ParameterDbValue(entityID)));
 				cmd.Parameters.Add(DataHelper.CreateParameter("@TargetDate", SqlDbType.DateTime, DataHelper.ParameterDbValue(targetDate)));
-				CommandBehavior CommandBehavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
-				return new MxDataReader(cmd.ExecuteReader(CommandBehavior));
+				CommandBehavior behavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
+				return new MxDataReader(cmd.ExecuteReader(behavior));
 			}
 			catch (Exception exc)
 			{
@@ -726,8 +726,8 @@ namespace Brinofen.Inventory.Data
 			 "    SalesInjectionStatusId = @SalesInjectionStatusId\r\n",
 			  conn, CommandType.Text,transaction);
 				cmd.Parameters.Add(DataHelper.CreateParameter("@SalesInjectionStatusId", SqlDbType.BigInt, 8, DataHelper.ParameterDbValue(salesInjectionStatusId)));
-				CommandBehavior CommandBehavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
-				return new MxDataReader(cmd.ExecuteReader(CommandBehavior));
+				CommandBehavior behavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
+				return new MxDataReader(cmd.ExecuteReader(behavior));
 			}
 			catch (Exception exc)
 			{
@@ -773,8 +773,8 @@ namespace Brinofen.Inventory.Data
 			 "        [SalesInjectedDate]\r\n" +
 			 "     From tbSalesInjectionStatus\r\n",
 			  conn, CommandType.Text,transaction);
-				CommandBehavior CommandBehavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
-				return new MxDataReader(cmd.ExecuteReader(CommandBehavior));
+				CommandBehavior behavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
+				return new MxDataReader(cmd.ExecuteReader(behavior));
 			}
 			catch (Exception exc)
 			{
