@@ -13,8 +13,6 @@ using Brinofen.Services.Interfaces;
 
 namespace Brinofen.Inventory.Data
 {
-	// T029 - TransactionStockCountVariance - Repository
-
     [StructureMap.Pluggable("ITransactionStockCountVarianceRepository")]
     [SuppressMessage("Microsoft.Source", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
     public class TransactionStockCountVarianceRepository : ITransactionStockCountVarianceRepository
