@@ -248,12 +248,12 @@ namespace Brinofen.Inventory.Data
 						var bomDictionary = new Dictionary<long, List<Brinofen.BusinessObjects.IIngredients>>();
 						while (reader.Read())
 						{
-							var itemId2 = reader.GetInt64(0);
+							var bomId = reader.GetInt64(0);
 							List<Brinofen.BusinessObjects.IIngredients> bom;
-							if (!bomDictionary.TryGetValue(itemId2, out bom))
+							if (!bomDictionary.TryGetValue(bomId, out bom))
 							{
 								bom = new List<Brinofen.BusinessObjects.IIngredients>();
-								bomDictionary.Add(itemId2, bom);
+								bomDictionary.Add(bomId, bom);
 							}
 							var itemBOM = new ItemBOM(reader, false);
 							bom.Add(itemBOM);
