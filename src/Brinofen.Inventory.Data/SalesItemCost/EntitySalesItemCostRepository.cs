@@ -102,10 +102,10 @@ namespace Brinofen.Inventory.Data
 
                 foreach (var cost in costs)
                 {
-                    var guid = cost.EntitySalesItemCostID ?? 0;
+                    var entitySalesItemCostId = cost.EntitySalesItemCostID ?? 0;
                     var datarow = table.NewRow();
 
-                    datarow["EntitySalesItemCostID"] = guid;
+                    datarow["EntitySalesItemCostID"] = entitySalesItemCostId;
                     datarow["EntityID"] = cost.EntityID;
                     datarow["SalesItemID"] = cost.SalesItemID;
                     datarow["CostChangeDate"] = cost.CostChangeDate;
@@ -115,7 +115,7 @@ namespace Brinofen.Inventory.Data
                     // Add the new row to the collection
                     table.Rows.Add(datarow);
 
-                    if (guid > 0)
+                    if (entitySalesItemCostId > 0)
                     {
                         datarow.AcceptChanges();
                         datarow.SetModified();
