@@ -467,9 +467,9 @@ namespace Brinofen.Inventory.Data
             }
             else
             {
-                long? iD;
+                long? transactionNonSalesID;
                 retVal = TransactionNonSalesRepository.InsertTransactionNonSales(
-                    out iD,
+                    out transactionNonSalesID,
                     entity.TransactionSummaryID,
                     entity.TransactionSalesItemID,
                     entity.SalesItemID,
@@ -477,7 +477,7 @@ namespace Brinofen.Inventory.Data
                     entity.Quantity,
                     entity.SequenceNo,
                     trans);
-                entity.TransactionNonSalesID = iD;
+                entity.TransactionNonSalesID = transactionNonSalesID;
             }
             return retVal;
         }
