@@ -49,8 +49,7 @@ namespace Brinofen.Inventory.Data
                     );
 
                 CommandBehavior behavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
-                var reader = new MxDataReader(cmd.ExecuteReader(behavior));
-                return reader;
+                return new MxDataReader(cmd.ExecuteReader(behavior));
             }
             catch (Exception e)
             {
