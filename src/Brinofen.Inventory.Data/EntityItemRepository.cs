@@ -24,7 +24,7 @@ namespace Brinofen.Inventory.Data
 
         public IList<EntityItem> ListItemsForUPTDepletion(long entityId)
         {
-            const string hql = @"select
+            const string sql = @"select
                 ei.EntityID,
                 ei.ItemID,
                 ItemCode,
@@ -110,7 +110,7 @@ namespace Brinofen.Inventory.Data
                 ei.EntityID = :entityId
                 and UPTDepletionItem = 1";
 
-            IQuery query = Session.CreateSQLQuery(hql)
+            IQuery query = Session.CreateSQLQuery(sql)
                 .SetInt64("entityId", entityId)
                 .SetResultTransformer(Transformers.AliasToBean<EntityItem>());
 
