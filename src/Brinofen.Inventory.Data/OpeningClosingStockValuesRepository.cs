@@ -35,7 +35,7 @@ namespace Brinofen.Inventory.Data
                 var query =
                     "select * from fn_ListOpeningAndClosingStockValuesUsingSubGroupsCurrentCost(:EntityId, :StartDate, :EndDate)";
 
-                var postMixValue = Session.CreateSQLQuery(query)
+                var totalActualCost = Session.CreateSQLQuery(query)
                     .SetInt64("EntityId", entityId)
                     .SetDateTime("StartDate", transactionTimeRange.Start)
                     .SetDateTime("EndDate", transactionTimeRange.End)
@@ -45,7 +45,7 @@ namespace Brinofen.Inventory.Data
 
                 transaction.Commit();
 
-                return (decimal) postMixValue;
+                return (decimal) totalActualCost;
             }
         }
     }
