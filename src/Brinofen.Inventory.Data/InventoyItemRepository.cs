@@ -1,8 +1,5 @@
 namespace Brinofen.Inventory.Data
 {
-    using IDC = System.Data.IsolationLevel;
-    using SIIPCC = Brinofen.Inventory.BusinessObjects.InventoryItemProductCostClassification;
-
     using System.Linq;
     using System.Data;
 
@@ -50,7 +47,7 @@ namespace Brinofen.Inventory.Data
                     {
                         if (ii.InventoryItemProductCostClassification == null)
                         {
-                            ii.InventoryItemProductCostClassification = new SIIPCC();
+                            ii.InventoryItemProductCostClassification = new InventoryItemProductCostClassification();
                             ii.InventoryItemProductCostClassification.InventoryItem = ii;
                         }
 
