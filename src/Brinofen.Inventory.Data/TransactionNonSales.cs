@@ -52,8 +52,7 @@ namespace Brinofen.Inventory.Data
                     );
 
                 CommandBehavior behavior = transaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default;
-                var reader = new MxDataReader(cmd.ExecuteReader(behavior));
-                return reader;
+                return new MxDataReader(cmd.ExecuteReader(behavior));
             }
             catch (Exception e)
             {
@@ -467,9 +466,9 @@ namespace Brinofen.Inventory.Data
             }
             else
             {
-                long? iD;
+                long? transactionNonSalesID;
                 retVal = TransactionNonSalesRepository.InsertTransactionNonSales(
-                    out iD,
+                    out transactionNonSalesID,
                     entity.TransactionSummaryID,
                     entity.TransactionSalesItemID,
                     entity.SalesItemID,
@@ -477,7 +476,7 @@ namespace Brinofen.Inventory.Data
                     entity.Quantity,
                     entity.SequenceNo,
                     trans);
-                entity.TransactionNonSalesID = iD;
+                entity.TransactionNonSalesID = transactionNonSalesID;
             }
             return retVal;
         }
